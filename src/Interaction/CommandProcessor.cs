@@ -153,7 +153,7 @@ namespace Telsalia.Interaction
                                 if (syntaxCheck == null)
                                 {
                                     ScriptFunctionReturn r = Program.MainForm.ScriptOutput.CallFunction(source, cm.ScriptToCall, cm.FunctionToCall, source, args);
-                                    if (r.ReturnType == ScriptReturnType.ReturnValue)
+                                    if (r.ReturnType == ScriptFunctionReturnType.ReturnsObject)
                                         Respond(source, r.ReturnValue.ToString());
                                 }
                                 else

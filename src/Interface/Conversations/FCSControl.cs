@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using MBN;
 using Telsalia.IO;
 using System.Drawing;
 using Telsalia.Profiles;

@@ -6,13 +6,10 @@ using System.Windows.Forms;
 using System.Globalization;
 using System.Threading;
 using System.Drawing;
-using MBN;
-using MBN.Profiles;
 using Telsalia.Interaction;
 using Telsalia.Interface.Users;
 using Telsalia.Profiles;
 using Telsalia.Interface.Conversations;
-using Telsalia.Forms;
 
 namespace Telsalia.Interface.Users {
     public class Channel {

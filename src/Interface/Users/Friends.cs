@@ -287,7 +287,7 @@ namespace Telsalia.Interface.Users
         /// Maps a product code to an index in the ListView's image list. Any code not listed gets
         /// 0.
         /// </summary>
-        private int SelectIcon(string product)
+        internal static int SelectIcon(string product)
         {
             switch (product)
             {

@@ -1,0 +1,85 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace Telsalia.Profiles
+{
+    /// <summary>
+    /// Keeps the global settings and the profiles, the *.fbp files in the application folder. The
+    /// global settings are the file global.fbp, which every profile falls back to and which is not
+    /// listed as a profile.
+    /// </summary>
+    public static class ProfileControl
+    {
+        private const string GlobalName = "global";
+
+        private static Profile m_Global;
+        private static List<Profile> m_Profiles;
+
+        public static Profile Global
+        {
+            get { return m_Global; }
+        }
+
+        /// <summary>
+        /// The profiles whose files still exist, so a deleted profile drops out.
+        /// </summary>
+        public static List<Profile> Profiles
+        {
+            get { return m_Profiles.FindAll(p => File.Exists(p.IniParser.Path)); }
+        }
+
+        public static List<Profile> GetOpenProfiles
+        {
+            get { return m_Profiles.FindAll(p => p.Open); }
+        }
+
+        public static void Initialize()
+        {
+            m_Global = new Profile(GlobalName, null);
+            m_Profiles = new List<Profile>();
+            foreach (FileInfo file in new DirectoryInfo(Program.ApplicationFolder).GetFiles("*.fbp"))
+            {
+                string name = Path.GetFileNameWithoutExtension(file.Name);
+                if (!name.Equals(GlobalName, StringComparison.OrdinalIgnoreCase))
+                    m_Profiles.Add(new Profile(name, m_Global));
+            }
+        }
+
+        /// <summary>
+        /// Returns null when no profile has that name; names match in any case.
+        /// </summary>
+        public static Profile GetProfile(string name)
+        {
+            return Profiles.Find(p => p.ProfileName.Equals(name, StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// Returns the profile of that name, made (with its file) when there is none. A profile
+        /// made over an existing file reads it.
+        /// </summary>
+        public static Profile MakeProfile(string name)
+        {
+            Profile profile = GetProfile(name);
+            if (profile == null)
+            {
+                m_Profiles.RemoveAll(p => p.ProfileName.Equals(name, StringComparison.OrdinalIgnoreCase));
+                profile = new Profile(name, m_Global);
+                m_Profiles.Add(profile);
+            }
+            return profile;
+        }
+
+        /// <summary>
+        /// Opens each profile whose General/LoadOnStart setting is on.
+        /// </summary>
+        public static void LoadOnTelsaliaStart(frmMain main)
+        {
+            foreach (Profile profile in Profiles)
+            {
+                if (profile.GetSetting("General", "LoadOnStart").ToBoolean(false))
+                    main.OpenProfile(profile.ProfileName);
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Telsalia.Profiles;
+
+namespace Telsalia
+{
+    public class frmFlagsManager : Form
+    {
+        public frmFlagsManager()
+        {
+        }
+    }
+}
