@@ -159,7 +159,6 @@ namespace Telsalia
             this.mnuProfileClose.Name = "mnuProfileClose";
             this.mnuProfileClose.Size = new System.Drawing.Size(251, 22);
             this.mnuProfileClose.Text = "&Close Profile";
-            this.mnuProfileClose.Visible = false;
             this.mnuProfileClose.Click += new System.EventHandler(this.mnuProfileClose_Click);
             // 
             // mnuFileSeparator1

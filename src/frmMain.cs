@@ -358,8 +358,8 @@ namespace Telsalia
         {
             foreach (var v in MdiChildren)
             {
-                // Exact type match, so only a frmProfile child that has focus itself is closed.
-                if ((v.GetType()).Equals(typeof(frmProfile)) && v.Focused)
+                // Exact type match, so only the active frmProfile child is closed.
+                if ((v.GetType()).Equals(typeof(frmProfile)) && v == ActiveMdiChild)
                 {
                     v.Close();
                     return;

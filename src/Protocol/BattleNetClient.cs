@@ -133,27 +133,45 @@ namespace Telsalia.Protocol
             return true;
         }
 
+        /// <summary>
+        /// Runs on a pool thread; what follows the connect runs on the window's thread, as all
+        /// that the connection does with the window does.
+        /// </summary>
         private void Socket_ConnectCallback(IAsyncResult result)
         {
             Socket socket = (Socket)result.AsyncState;
+            string failure = null;
             try
             {
                 socket.EndConnect(result);
             }
             catch (Exception e)
             {
-                ConnectFailed(e.Message);
-                return;
+                failure = e.Message;
             }
-            if (socket != m_Socket || m_Disconnecting)
-                return;
-
-            m_SocketConnected = true;
-            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "Connected."));
-            m_SocketReader = new Thread(new ThreadStart(Socket_Read));
-            m_SocketReader.IsBackground = true;
-            m_SocketReader.Start();
-            Socket_Connected();
+            try
+            {
+                m_frmProfile.BeginInvoke(new MethodInvoker(delegate()
+                {
+                    if (socket != m_Socket || m_Disconnecting)
+                        return;
+                    if (failure != null)
+                    {
+                        ConnectFailed(failure);
+                        return;
+                    }
+                    m_SocketConnected = true;
+                    m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "Connected."));
+                    m_SocketReader = new Thread(new ThreadStart(Socket_Read));
+                    m_SocketReader.IsBackground = true;
+                    m_SocketReader.Start();
+                    Socket_Connected();
+                }));
+            }
+            catch (Exception)
+            {
+                // The window went away.
+            }
         }
 
         private void ConnectFailed(string reason)
@@ -234,7 +252,7 @@ namespace Telsalia.Protocol
         }
 
         /// <summary>
-        /// The reader thread: hands a SOCKS5 proxy's reply to Proxy() first, then reads packets
+        /// The reader thread; each packet is parsed on the window's thread. It hands a SOCKS5 proxy's reply to Proxy() first, then reads packets
         /// until the socket closes.
         /// </summary>
         private void Socket_Read()
@@ -262,9 +280,19 @@ namespace Telsalia.Protocol
                     Array.Copy(header, packet, 4);
                     if (packet.Length < 4 || !Receive(packet, 4, packet.Length - 4))
                         break;
-                    if (Program.MainForm.ShowPackets)
-                        m_frmProfile.RichTextBox.AddTextNodes(new TextNode(Color.DodgerBlue, "RECEIVED PACKET:" + Environment.NewLine + DataFormatter.Format(packet)));
-                    ParsePacket(new DataReader(packet));
+                    m_frmProfile.Invoke(new MethodInvoker(delegate()
+                    {
+                        if (Program.MainForm.ShowPackets)
+                            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(Color.DodgerBlue, "RECEIVED PACKET:" + Environment.NewLine + DataFormatter.Format(packet)));
+                        try
+                        {
+                            ParsePacket(new DataReader(packet));
+                        }
+                        catch (Exception e)
+                        {
+                            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "Error handling packet 0x" + packet[1].ToString("X2") + ": " + e.Message));
+                        }
+                    }));
                 }
             }
             catch (Exception)

@@ -237,9 +237,7 @@ namespace Telsalia.Interface.Users {
                 m_frmProfile.RichTextBox.AddTextNodes(
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_WhisperedFromName, user),
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_WhisperedFromText, text));
-                // GetUser matches the displayed name, not the raw one, and returns null when
-                // nobody matches.
-                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Whisper, GetUser(username), m_frmProfile.Profile), text);
+                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Whisper, GetUserByRealName(username), m_frmProfile.Profile), text);
             }
         }
 
@@ -251,7 +249,7 @@ namespace Telsalia.Interface.Users {
                 m_frmProfile.RichTextBox.AddTextNodes(
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_UserName, user),
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_NormalText, text));
-                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Channel, GetUser(username), m_frmProfile.Profile), text);
+                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Channel, GetUserByRealName(username), m_frmProfile.Profile), text);
             }
         }
 
