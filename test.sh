@@ -7,8 +7,10 @@ runner="$(dotnet nuget locals global-packages --list | sed 's/^global-packages: 
 export MONO_IOMAP=all
 status=0
 xvfb-run -a mono "$runner" tests/Telsalia.Tests/bin/Debug/net48/Telsalia.Tests.dll -noshadow -xml tests/results.xml || status=$?
-total=$(grep -o 'total="[0-9]*"' tests/results.xml | head -1 | tr -dc 0-9)
-failed=$(grep -o 'failed="[0-9]*"' tests/results.xml | head -1 | tr -dc 0-9)
-echo "tests: $((total - failed)) passed, $failed failed"
-rm -f tests/results.xml
+if [ -f tests/results.xml ]; then
+  total=$(grep -o 'total="[0-9]*"' tests/results.xml | head -1 | tr -dc 0-9)
+  failed=$(grep -o 'failed="[0-9]*"' tests/results.xml | head -1 | tr -dc 0-9)
+  echo "tests: $((total - failed)) passed, $failed failed"
+  rm -f tests/results.xml
+fi
 exit $status

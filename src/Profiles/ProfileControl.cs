@@ -42,7 +42,7 @@ namespace Telsalia.Profiles
             {
                 string name = Path.GetFileNameWithoutExtension(file.Name);
                 if (!name.Equals(GlobalName, StringComparison.OrdinalIgnoreCase))
-                    m_Profiles.Add(new Profile(name, m_Global));
+                    m_Profiles.Add(Load(name));
             }
         }
 
@@ -64,10 +64,24 @@ namespace Telsalia.Profiles
             if (profile == null)
             {
                 m_Profiles.RemoveAll(p => p.ProfileName.Equals(name, StringComparison.OrdinalIgnoreCase));
-                profile = new Profile(name, m_Global);
+                profile = Load(name);
                 m_Profiles.Add(profile);
             }
             return profile;
+        }
+
+        /// <summary>
+        /// A profile reads the file named after its lower-cased name; a file whose name differs
+        /// from that only in case (one copied in on a case-sensitive file system) is renamed to it
+        /// first.
+        /// </summary>
+        private static Profile Load(string name)
+        {
+            string path = Path.Combine(Program.ApplicationFolder, name + ".fbp");
+            string lower = Path.Combine(Program.ApplicationFolder, name.ToLower() + ".fbp");
+            if (path != lower && File.Exists(path) && !File.Exists(lower))
+                File.Move(path, lower);
+            return new Profile(name, m_Global);
         }
 
         /// <summary>

@@ -1,0 +1,123 @@
+using System;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Telsalia.Profiles;
+using Xunit;
+
+namespace Telsalia.Tests
+{
+    /// <summary>
+    /// The stand-in server, started once for the connection tests.
+    /// </summary>
+    public class ServerFixture : IDisposable
+    {
+        public readonly BnetServer.Server Server = new BnetServer.Server();
+
+        public ServerFixture()
+        {
+            Server.Start(6112);
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
+        }
+    }
+
+    public class ConnectionTests : IClassFixture<ServerFixture>, IDisposable
+    {
+        private readonly frmMain m_Main;
+
+        public ConnectionTests(ServerFixture server)
+        {
+            App.Reset();
+            m_Main = new frmMain(new string[0]);
+            Program.MainForm = m_Main;
+            m_Main.Show();
+        }
+
+        public void Dispose()
+        {
+            m_Main.Close();
+            m_Main.Dispose();
+        }
+
+        private frmProfile Open(string name, string connection)
+        {
+            App.WriteProfile(name, "[Connection]\nUsername=" + name + "\nPassword=secret\nProduct=STAR\nCDKey=1111-2222-3333\nHomeChannel=Lobby\n" + connection);
+            ProfileControl.MakeProfile(name);
+            m_Main.OpenProfile(name);
+            return frmProfile.GetForm(name);
+        }
+
+        /// <summary>
+        /// Lets the spam check's score for the last sender fall again.
+        /// </summary>
+        private static void Pause()
+        {
+            for (int i = 0; i < 150; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        [Fact]
+        public void TwoProfilesLogOnChatWhisperJoinAndReconnect()
+        {
+            frmProfile a = Open("Ann", "Server=127.0.0.1\n");
+            frmProfile b = Open("Bob", "Server=localhost\n");
+            App.WaitFor(() => a.Channel.Users.Count == 2 && b.Channel.Users.Count == 2, "both in the channel");
+            Assert.Equal("Ann - Channel Lobby (2) as Ann on 127.0.0.1", a.Text);
+            Assert.True(a.Channel.You.HasOps);
+            Assert.Contains("Entered chat as Bob.", b.RichTextBox.Text);
+
+            b.PacketThread.AddQueue("hello there");
+            App.WaitFor(() => a.RichTextBox.Text.Contains("<Bob> hello there"), "talk");
+            Assert.Contains("<Bob> hello there", b.RichTextBox.Text);
+            Pause();
+            b.PacketThread.AddQueue("/me waves");
+            App.WaitFor(() => a.RichTextBox.Text.Contains("Bob waves"), "emote");
+            Pause();
+            b.PacketThread.AddQueue("/w ann psst");
+            App.WaitFor(() => a.RichTextBox.Text.Contains("Bob whispers: psst"), "whisper");
+            App.WaitFor(() => b.RichTextBox.Text.Contains("You whisper to Ann: psst"), "whisper sent");
+            b.PacketThread.AddQueue("/w nobody hi");
+            App.WaitFor(() => b.RichTextBox.Text.Contains("That user is not logged on."), "whisper error");
+
+            b.PacketThread.AddQueue("/join Other");
+            App.WaitFor(() => a.Channel.Users.Count == 1 && b.Text.StartsWith("Bob - Channel Other (1)"), "join");
+            Assert.Contains("Bob has left the channel.", a.RichTextBox.Text);
+
+            b.PacketThread.Socket_Disconnect();
+            App.WaitFor(() => b.Channel.Users.Count == 0 && b.Text == "Bob - Offline", "disconnect");
+            b.PacketThread.Socket_Connect();
+            App.WaitFor(() => a.Channel.Users.Count == 2, "reconnect");
+        }
+
+        [Fact]
+        public void RepeatedLinesAreKeptOutByTheSpamCheck()
+        {
+            frmProfile a = Open("Cat", "Server=127.0.0.1\n");
+            frmProfile b = Open("Dan", "Server=127.0.0.1\n");
+            App.WaitFor(() => a.Channel.Users.Count == 2, "both in the channel");
+            string line = new string('x', 150);
+            for (int i = 0; i < 6; i++)
+                b.PacketThread.AddQueue(line);
+            b.PacketThread.AddQueue("/me is done");
+            App.WaitFor(() => Regex.Matches(b.RichTextBox.Text, line).Count == 6, "all sent");
+            Pause();
+            int shown = Regex.Matches(a.RichTextBox.Text, line).Count;
+            Assert.InRange(shown, 1, 3);
+        }
+
+        [Fact]
+        public void AServerThatDoesNotAnswerShowsTheFailure()
+        {
+            frmProfile a = Open("Eve", "Server=127.0.0.2\n");
+            App.WaitFor(() => a.RichTextBox.Text.Contains("Failed to connect"), "the failure");
+            Assert.Equal(" - Offline - ", a.Controls.Find("lblChannel", true)[0].Text);
+        }
+    }
+}
