@@ -21,7 +21,8 @@ namespace Telsalia.Protocol
         private string m_UniqueUsername = "";
         private int m_ClientToken;
         private int m_ServerToken;
-        private bool m_ProxyPending;
+        private int m_ProxyVersion;
+        private bool m_ProxyAccepted;
         private readonly Queue<string> m_Queue = new Queue<string>();
 
         public BattleNetClient(frmProfile main)
@@ -111,9 +112,12 @@ namespace Telsalia.Protocol
 
             string host = m_frmProfile.Profile.GetSetting("Connection", "Server").ToString("");
             int port = ServerPort;
-            m_ProxyPending = m_frmProfile.Profile.GetSetting("AdvConn", "ProxyUse").ToBoolean(false);
-            if (m_ProxyPending)
+            // Through a proxy, its connect reply (SOCKS4 or SOCKS5) comes before any packet.
+            m_ProxyVersion = 0;
+            m_ProxyAccepted = false;
+            if (m_frmProfile.Profile.GetSetting("AdvConn", "ProxyUse").ToBoolean(false))
             {
+                m_ProxyVersion = m_frmProfile.Profile.GetSetting("AdvConn", "ProxyProtocol").ToInteger(0) == 1 ? 4 : 5;
                 host = m_frmProfile.Profile.GetSetting("AdvConn", "ProxyServer").ToString("");
                 port = m_frmProfile.Profile.GetSetting("AdvConn", "ProxyPort").ToInteger(1080);
             }
@@ -193,12 +197,20 @@ namespace Telsalia.Protocol
                 m_Queue.Clear();
             m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "Disconnected."));
             m_frmProfile.Channel.Disconnect();
+            m_frmProfile.Friends.Disconnect();
             return base.Socket_Disconnect();
         }
 
+        /// <summary>
+        /// Starts the logon; through a proxy, only once the reader has read its connect reply.
+        /// </summary>
         internal override void Socket_ConnectedComplete()
         {
-            m_ProxyPending = false;
+            if (m_ProxyVersion != 0)
+            {
+                m_ProxyAccepted = true;
+                return;
+            }
             SendByte((byte)BattleNetProtocolBytes.Game);
 
             m_ClientToken = Environment.TickCount;
@@ -252,8 +264,8 @@ namespace Telsalia.Protocol
         }
 
         /// <summary>
-        /// The reader thread; each packet is parsed on the window's thread. It hands a SOCKS5 proxy's reply to Proxy() first, then reads packets
-        /// until the socket closes.
+        /// The reader thread: reads a proxy's reply first, then packets until the socket closes;
+        /// each packet is parsed on the window's thread.
         /// </summary>
         private void Socket_Read()
         {
@@ -262,13 +274,8 @@ namespace Telsalia.Protocol
                 byte[] header = new byte[4];
                 while (true)
                 {
-                    if (m_ProxyPending)
-                    {
-                        if (!Receive(header, 0, 2))
-                            break;
-                        if (!ReadProxyReply(header))
-                            continue;
-                    }
+                    if (m_ProxyVersion != 0 && !ReadProxyReply())
+                        break;
                     if (!Receive(header, 0, 4))
                         break;
                     if (header[0] != 0xFF)
@@ -324,11 +331,63 @@ namespace Telsalia.Protocol
         }
 
         /// <summary>
-        /// Placeholder until the proxy reply is handled; reports it as read.
+        /// SOCKS5: the method reply goes to Proxy(), which accepts it through
+        /// Socket_ConnectedComplete or disconnects; then the connect reply is read. SOCKS4: the
+        /// connect reply is read. The logon starts once the proxy reports the connection made.
         /// </summary>
-        private bool ReadProxyReply(byte[] header)
+        private bool ReadProxyReply()
         {
+            byte[] reply = new byte[8];
+            string name = "[PROXY] [SOCKS" + m_ProxyVersion + "] ";
+            if (m_ProxyVersion == 5)
+            {
+                while (m_Socket.Available < 2)
+                    if (m_Socket.Poll(100000, SelectMode.SelectRead) && m_Socket.Available == 0)
+                        return false;
+                m_frmProfile.Invoke(new MethodInvoker(Proxy));
+                if (m_Disconnecting)
+                    return false;
+                // Proxy() reads only a method reply that waits alone; read one that came with more.
+                if (!m_ProxyAccepted)
+                {
+                    if (!Receive(reply, 0, 2))
+                        return false;
+                    if (reply[1] != 0)
+                        return ProxyFailed(name + "The proxy accepts no method offered (0x" + reply[1].ToString("X") + ").");
+                }
+                if (!Receive(reply, 0, 4))
+                    return false;
+                if (reply[1] != 0)
+                    return ProxyFailed(name + "Proxy connection failed! The proxy refused the connection (0x" + reply[1].ToString("X") + ").");
+                // The bound address: IPv4, a name, or IPv6, then the port.
+                byte[] bound = new byte[reply[3] == 4 ? 18 : reply[3] == 3 ? ReceiveByte() + 2 : 6];
+                if (!Receive(bound, 0, bound.Length))
+                    return false;
+            }
+            else
+            {
+                if (!Receive(reply, 0, 8))
+                    return false;
+                if (reply[1] != 0x5A)
+                    return ProxyFailed(name + "Proxy connection failed! The proxy refused the connection (0x" + reply[1].ToString("X") + ").");
+            }
+            m_ProxyVersion = 0;
+            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, name + "Connected through the proxy."));
+            m_frmProfile.Invoke(new MethodInvoker(Socket_ConnectedComplete));
             return true;
+        }
+
+        private int ReceiveByte()
+        {
+            byte[] value = new byte[1];
+            return Receive(value, 0, 1) ? value[0] : 0;
+        }
+
+        private bool ProxyFailed(string reason)
+        {
+            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, reason));
+            m_frmProfile.Invoke(new MethodInvoker(delegate() { Socket_Disconnect(); }));
+            return false;
         }
 
         protected override void ParsePacket(DataReader packet)
@@ -419,6 +478,7 @@ namespace Telsalia.Protocol
                         m_Connected = true;
                         m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "Entered chat as " + m_UniqueUsername + "."));
                         m_frmProfile.Channel.OnEnterChat(m_UniqueUsername, statstring);
+                        Send(BattleNetPacketIDs.SID_FRIENDSLIST, new DataBuffer());
                         buffer = new DataBuffer();
                         buffer.InsertInt32(2);                  // Forced join
                         buffer.InsertCString(m_frmProfile.Profile.GetSetting("Connection", "HomeChannel").ToString(Client));
@@ -429,6 +489,28 @@ namespace Telsalia.Protocol
 
                 case BattleNetPacketIDs.SID_CHATEVENT:
                     ParseChatEvent(packet);
+                    break;
+
+                case BattleNetPacketIDs.SID_FRIENDSLIST:
+                    for (int count = packet.ReadByte(); count > 0; count--)
+                        m_frmProfile.Friends.RecievedFriend(packet.ReadCString(), packet.ReadByte(), packet.ReadByte(), packet.ReadDwordString(), packet.ReadCString());
+                    m_frmProfile.Friends.RecievedFriendList();
+                    break;
+
+                case BattleNetPacketIDs.SID_FRIENDSUPDATE:
+                    m_frmProfile.Friends.UpdateFriend(packet.ReadByte(), packet.ReadByte(), packet.ReadByte(), packet.ReadDwordString(), packet.ReadCString());
+                    break;
+
+                case BattleNetPacketIDs.SID_FRIENDSADD:
+                    m_frmProfile.Friends.AddFriend(packet.ReadCString(), packet.ReadByte(), packet.ReadByte(), packet.ReadDwordString(), packet.ReadCString());
+                    break;
+
+                case BattleNetPacketIDs.SID_FRIENDSREMOVE:
+                    m_frmProfile.Friends.RemoveFriend(packet.ReadByte());
+                    break;
+
+                case BattleNetPacketIDs.SID_FRIENDSPOSITION:
+                    m_frmProfile.Friends.MoveFriend(packet.ReadByte(), packet.ReadByte());
                     break;
 
                 case BattleNetPacketIDs.SID_MESSAGEBOX:

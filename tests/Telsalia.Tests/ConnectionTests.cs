@@ -25,11 +25,17 @@ namespace Telsalia.Tests
         }
     }
 
-    public class ConnectionTests : IClassFixture<ServerFixture>, IDisposable
+    [CollectionDefinition("server")]
+    public class ServerCollection : ICollectionFixture<ServerFixture>
+    {
+    }
+
+    [Collection("server")]
+    public class ConnectionTests : IDisposable
     {
         private readonly frmMain m_Main;
 
-        public ConnectionTests(ServerFixture server)
+        public ConnectionTests()
         {
             App.Reset();
             m_Main = new frmMain(new string[0]);
@@ -43,12 +49,17 @@ namespace Telsalia.Tests
             m_Main.Dispose();
         }
 
-        private frmProfile Open(string name, string connection)
+        public static frmProfile Open(frmMain main, string name, string connection)
         {
             App.WriteProfile(name, "[Connection]\nUsername=" + name + "\nPassword=secret\nProduct=STAR\nCDKey=1111-2222-3333\nHomeChannel=Lobby\n" + connection);
             ProfileControl.MakeProfile(name);
-            m_Main.OpenProfile(name);
+            main.OpenProfile(name);
             return frmProfile.GetForm(name);
+        }
+
+        private frmProfile Open(string name, string connection)
+        {
+            return Open(m_Main, name, connection);
         }
 
         /// <summary>
@@ -66,10 +77,10 @@ namespace Telsalia.Tests
         [Fact]
         public void TwoProfilesLogOnChatWhisperJoinAndReconnect()
         {
-            frmProfile a = Open("Ann", "Server=127.0.0.1\n");
-            frmProfile b = Open("Bob", "Server=localhost\n");
+            frmProfile a = Open("Ann", "Server=127.0.0.1\nHomeChannel=Talk\n");
+            frmProfile b = Open("Bob", "Server=localhost\nHomeChannel=Talk\n");
             App.WaitFor(() => a.Channel.Users.Count == 2 && b.Channel.Users.Count == 2, "both in the channel");
-            Assert.Equal("Ann - Channel Lobby (2) as Ann on 127.0.0.1", a.Text);
+            Assert.Equal("Ann - Channel Talk (2) as Ann on 127.0.0.1", a.Text);
             Assert.True(a.Channel.You.HasOps);
             Assert.Contains("Entered chat as Bob.", b.RichTextBox.Text);
 
@@ -99,8 +110,8 @@ namespace Telsalia.Tests
         [Fact]
         public void RepeatedLinesAreKeptOutByTheSpamCheck()
         {
-            frmProfile a = Open("Cat", "Server=127.0.0.1\n");
-            frmProfile b = Open("Dan", "Server=127.0.0.1\n");
+            frmProfile a = Open("Cat", "Server=127.0.0.1\nHomeChannel=Spam\n");
+            frmProfile b = Open("Dan", "Server=127.0.0.1\nHomeChannel=Spam\n");
             App.WaitFor(() => a.Channel.Users.Count == 2, "both in the channel");
             string line = new string('x', 150);
             for (int i = 0; i < 6; i++)
@@ -110,6 +121,39 @@ namespace Telsalia.Tests
             Pause();
             int shown = Regex.Matches(a.RichTextBox.Text, line).Count;
             Assert.InRange(shown, 1, 3);
+        }
+
+        [Fact]
+        public void FriendsListFollowsTheServersFriendCommandsAndLogons()
+        {
+            frmProfile a = Open("Fay", "Server=127.0.0.1\nHomeChannel=Pals\n");
+            frmProfile b = Open("Gus", "Server=127.0.0.1\nHomeChannel=Pals\n");
+            Open("Hal", "Server=127.0.0.1\nHomeChannel=Pals\n");
+            App.WaitFor(() => a.Channel.Users.Count == 3, "all in the channel");
+            a.PacketThread.AddQueue("/f add Gus");
+            a.PacketThread.AddQueue("/f a Hal");
+            App.WaitFor(() => a.Friends.Users.Count == 2, "friends added");
+            Assert.Equal(" - 2 Friends - ", a.Controls.Find("lblFriends", true)[0].Text);
+            Assert.True(a.Friends.GetUser("Gus").Online);
+            Assert.Equal("STAR", a.Friends.GetUser("Gus").Product);
+            Assert.Equal("Pals", a.Friends.GetUser("Gus").LocationName);
+
+            a.PacketThread.AddQueue("/f p Hal");
+            App.WaitFor(() => a.Friends.Users[0].Username == "Hal", "promote");
+            a.PacketThread.AddQueue("/f demote Hal");
+            App.WaitFor(() => a.Friends.Users[1].Username == "Hal", "demote");
+            a.PacketThread.AddQueue("/f rem Hal");
+            App.WaitFor(() => a.Friends.Users.Count == 1, "remove");
+
+            b.PacketThread.Socket_Disconnect();
+            App.WaitFor(() => !a.Friends.GetUser("Gus").Online, "friend offline");
+            b.PacketThread.Socket_Connect();
+            App.WaitFor(() => a.Friends.GetUser("Gus").Online, "friend online");
+
+            a.PacketThread.Socket_Disconnect();
+            Assert.Empty(a.Friends.Users);
+            a.PacketThread.Socket_Connect();
+            App.WaitFor(() => a.Friends.Users.Count == 1, "list at logon");
         }
 
         [Fact]
