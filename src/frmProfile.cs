@@ -301,10 +301,13 @@ namespace Telsalia
         /// </summary>
         public void Initialize()
         {
-            // A window opened hidden has no handle yet; the lists and the log need one to draw
-            // into from the connection's thread.
-            if (!IsHandleCreated)
-                CreateHandle();
+            // A window opened hidden is shown and hidden again: the connection's thread needs its
+            // handle, and Profile.GetForm finds only windows among the open forms.
+            if (!Visible)
+            {
+                Show();
+                Hide();
+            }
             rtbChat.Initialize(m_Profile.ProfileName);
             m_Channel = new Channel(this, lvChannel, lblChannel);
             m_Friends = new Friends(this, lvFriends, lblFriends);

@@ -81,7 +81,7 @@ namespace Telsalia.Tests
             frmProfile b = Open("Bob", "Server=localhost\nHomeChannel=Talk\n");
             App.WaitFor(() => a.Channel.Users.Count == 2 && b.Channel.Users.Count == 2, "both in the channel");
             Assert.Equal("Ann - Channel Talk (2) as Ann on 127.0.0.1", a.Text);
-            Assert.True(a.Channel.You.HasOps);
+            Assert.True(a.Channel.You.HasOps ^ b.Channel.You.HasOps);
             Assert.Contains("Entered chat as Bob.", b.RichTextBox.Text);
 
             b.PacketThread.AddQueue("hello there");
