@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using Telsalia.Interface;
 using Telsalia.Profiles;
 
 namespace Telsalia
@@ -38,7 +39,6 @@ namespace Telsalia
         private Button btnImport;
         private Button btnExport;
         private Button btnClose;
-        private int m_Row;
 
         public frmProfileConfiguration()
         {
@@ -50,29 +50,30 @@ namespace Telsalia
         {
             this.lstProfiles = new ListBox();
             this.pnlSettings = new Panel();
-            this.txtName = AddRow("Name:", new TextBox());
-            this.txtServer = AddRow("Server:", new TextBox());
-            this.txtUsername = AddRow("Username:", new TextBox());
-            this.txtPassword = AddRow("Password:", new TextBox());
-            this.cboProduct = AddRow("Product:", new ComboBox());
-            this.cboCDKey = AddRow("CD key:", new ComboBox());
-            this.txtHomeChannel = AddRow("Home channel:", new TextBox());
-            this.txtNamespace = AddRow("Namespace:", new TextBox());
-            this.txtTrigger = AddRow("Command trigger:", new TextBox());
-            this.cboState = AddRow("Window:", new ComboBox());
-            this.chkLoadOnStart = AddRow("", new CheckBox());
-            this.txtQuickChannels = AddRow("Quick channels:", new TextBox() { Multiline = true, Height = 60 });
-            this.chkProxyUse = AddRow("", new CheckBox());
-            this.cboProxyProtocol = AddRow("Proxy protocol:", new ComboBox());
-            this.txtProxyServer = AddRow("Proxy server:", new TextBox());
-            this.txtProxyPort = AddRow("Proxy port:", new TextBox());
-            this.btnNew = new Button();
-            this.btnSave = new Button();
-            this.btnDelete = new Button();
-            this.btnImport = new Button();
-            this.btnExport = new Button();
-            this.btnClose = new Button();
-            this.pnlSettings.SuspendLayout();
+            FormRows rows = new FormRows(this.pnlSettings, 0, 0);
+            this.txtName = rows.Add("Name:", new TextBox());
+            this.txtServer = rows.Add("Server:", new TextBox());
+            this.txtUsername = rows.Add("Username:", new TextBox());
+            this.txtPassword = rows.Add("Password:", new TextBox() { UseSystemPasswordChar = true });
+            this.cboProduct = rows.Add("Product:", new ComboBox());
+            this.cboCDKey = rows.Add("CD key:", new ComboBox());
+            this.txtHomeChannel = rows.Add("Home channel:", new TextBox());
+            this.txtNamespace = rows.Add("Namespace:", new TextBox());
+            this.txtTrigger = rows.Add("Command trigger:", new TextBox());
+            this.cboState = rows.Add("Window:", new ComboBox() { DropDownStyle = ComboBoxStyle.DropDownList });
+            this.chkLoadOnStart = rows.Add("", new CheckBox() { Text = "Open this profile when Telsalia starts" });
+            this.txtQuickChannels = rows.Add("Quick channels:", new TextBox() { Multiline = true, Height = 60 });
+            this.chkProxyUse = rows.Add("", new CheckBox() { Text = "Connect through a proxy" });
+            this.cboProxyProtocol = rows.Add("Proxy protocol:", new ComboBox() { DropDownStyle = ComboBoxStyle.DropDownList });
+            this.txtProxyServer = rows.Add("Proxy server:", new TextBox());
+            this.txtProxyPort = rows.Add("Proxy port:", new TextBox());
+            FormRows buttons = new FormRows(this, 172, rows.Top + 12);
+            this.btnNew = buttons.AddButton(this, "&New", 0, new EventHandler(this.btnNew_Click));
+            this.btnSave = buttons.AddButton(this, "&Save", 1, new EventHandler(this.btnSave_Click));
+            this.btnDelete = buttons.AddButton(this, "&Delete", 2, new EventHandler(this.btnDelete_Click));
+            this.btnImport = buttons.AddButton(this, "&Import...", 3, new EventHandler(this.btnImport_Click));
+            this.btnExport = buttons.AddButton(this, "E&xport...", 4, new EventHandler(this.btnExport_Click));
+            this.btnClose = buttons.AddButton(this, "&Close", 5, new EventHandler(this.btnClose_Click));
             this.SuspendLayout();
             // 
             // lstProfiles
@@ -80,7 +81,7 @@ namespace Telsalia
             this.lstProfiles.IntegralHeight = false;
             this.lstProfiles.Location = new Point(12, 12);
             this.lstProfiles.Name = "lstProfiles";
-            this.lstProfiles.Size = new Size(150, m_Row);
+            this.lstProfiles.Size = new Size(150, rows.Top);
             this.lstProfiles.SelectedIndexChanged += new EventHandler(this.lstProfiles_SelectedIndexChanged);
             // 
             // pnlSettings
@@ -88,28 +89,14 @@ namespace Telsalia
             this.pnlSettings.Enabled = false;
             this.pnlSettings.Location = new Point(172, 12);
             this.pnlSettings.Name = "pnlSettings";
-            this.pnlSettings.Size = new Size(380, m_Row);
-            this.txtPassword.UseSystemPasswordChar = true;
+            this.pnlSettings.Size = new Size(380, rows.Top);
             this.cboProduct.Items.AddRange(Products);
-            this.cboState.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboState.Items.AddRange(new object[] { "Shown", "Hidden" });
-            this.chkLoadOnStart.Text = "Open this profile when Telsalia starts";
-            this.chkProxyUse.Text = "Connect through a proxy";
-            this.cboProxyProtocol.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cboProxyProtocol.Items.AddRange(new object[] { "SOCKS5", "SOCKS4" });
-            // 
-            // buttons
-            // 
-            AddButton(this.btnNew, "&New", 0, new EventHandler(this.btnNew_Click));
-            AddButton(this.btnSave, "&Save", 1, new EventHandler(this.btnSave_Click));
-            AddButton(this.btnDelete, "&Delete", 2, new EventHandler(this.btnDelete_Click));
-            AddButton(this.btnImport, "&Import...", 3, new EventHandler(this.btnImport_Click));
-            AddButton(this.btnExport, "E&xport...", 4, new EventHandler(this.btnExport_Click));
-            AddButton(this.btnClose, "&Close", 5, new EventHandler(this.btnClose_Click));
             // 
             // frmProfileConfiguration
             // 
-            this.ClientSize = new Size(564, m_Row + 62);
+            this.ClientSize = new Size(622, rows.Top + 56);
             this.Controls.Add(this.lstProfiles);
             this.Controls.Add(this.pnlSettings);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -117,28 +104,7 @@ namespace Telsalia
             this.Name = "frmProfileConfiguration";
             this.Text = "Configure Profiles";
             this.Activated += new EventHandler(this.frmProfileConfiguration_Activated);
-            this.pnlSettings.ResumeLayout(false);
             this.ResumeLayout(false);
-        }
-
-        private T AddRow<T>(string label, T control) where T : Control
-        {
-            if (label != "")
-                this.pnlSettings.Controls.Add(new Label() { Text = label, Location = new Point(0, m_Row + 3), AutoSize = true });
-            control.Location = new Point(110, m_Row);
-            control.Width = 260;
-            this.pnlSettings.Controls.Add(control);
-            m_Row += control is TextBox && ((TextBox)(Control)control).Multiline ? 66 : 26;
-            return control;
-        }
-
-        private void AddButton(Button button, string text, int index, EventHandler click)
-        {
-            button.Location = new Point(172 + index * 64, m_Row + 24);
-            button.Size = new Size(60, 26);
-            button.Text = text;
-            button.Click += click;
-            this.Controls.Add(button);
         }
 
         private Profile Selected

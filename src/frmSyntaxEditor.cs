@@ -88,6 +88,16 @@ namespace Telsalia {
             this.InitializeComponent();
             this.m_Manager = manager;
             this.m_Command = command;
+            this.LoadArgumentsList();
+        }
+
+        /// <summary>
+        /// Lists the command's arguments in their order.
+        /// </summary>
+        private void LoadArgumentsList() {
+            foreach (string argument in this.m_Command.Arguments) {
+                this.lvGroups.Items.Add(new ListViewItem(argument));
+            }
         }
 
         /// <summary>

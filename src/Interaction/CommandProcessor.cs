@@ -60,15 +60,17 @@ namespace Telsalia.Interaction
                     return false;
                 }
             }
+            else if (ProfileControl.Global.GetSetting("Interaction", "CommandsTriggerGlobal").ToBoolean(true) && text.StartsWith(globalTrigger))
+            {
+                // The global trigger is tried first, as the default "!!" starts with the default
+                // profile trigger "!".
+                command = text.Substring(globalTrigger.Length);
+            }
             else if (ProfileControl.Global.GetSetting("Interaction", "CommandsTriggerProfile").ToBoolean(true) && text.StartsWith(profileTrigger, StringComparison.CurrentCultureIgnoreCase))
             {
                 // The profile trigger is compared case-insensitively, while the global trigger
-                // below is compared case-sensitively.
+                // above is compared case-sensitively.
                 command = text.Substring(profileTrigger.Length);
-            }
-            else if (ProfileControl.Global.GetSetting("Interaction", "CommandsTriggerGlobal").ToBoolean(true) && text.StartsWith(globalTrigger))
-            {
-                command = text.Substring(globalTrigger.Length);
             }
             else if (ProfileControl.Global.GetSetting("Interaction", "CommandsTriggerUsername").ToBoolean(true) && (text.StartsWith(username + ": ", StringComparison.CurrentCultureIgnoreCase) || text.StartsWith(username + ", ", StringComparison.CurrentCultureIgnoreCase)))
             {
@@ -252,7 +254,7 @@ namespace Telsalia.Interaction
                     if
                         (ProfileControl.Global.GetSetting(
                             "Interaction", "CommandsWhisperResponse").ToBoolean(false))
-                        frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue("/w " + pre + source.User + " " + text);
+                        frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue("/w " + pre + source.User.RealUsername + " " + text);
                     else
                         frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue(text);
                     break;
@@ -263,7 +265,7 @@ namespace Telsalia.Interaction
                     frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue("/me " + text);
                     break;
                 case CommandSourcePlace.Whisper:
-                    frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue("/w " + pre + source.User + " " + text);
+                    frmProfile.GetForm(source.Profile.ProfileName).PacketThread.AddQueue("/w " + pre + source.User.RealUsername + " " + text);
                     break;
             }
         }
