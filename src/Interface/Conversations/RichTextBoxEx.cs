@@ -64,7 +64,8 @@ namespace Telsalia.Interface.Conversations
         /// </summary>
         public void AddTextNodes(params TextNode[] textNodes)
         {
-            if (this.IsHandleCreated)
+            // A line whose every node is hidden (null or empty) is logged but not drawn.
+            if (this.IsHandleCreated && Array.Exists(textNodes, n => n != null && n.Text != ""))
             {
                 // Interface is drawn
                 RtbeDelegate del = new RtbeDelegate(delegate()
@@ -178,10 +179,11 @@ namespace Telsalia.Interface.Conversations
 
             XmlLine line = new XmlLine();
             line.TextNodes = new List<XmlTextNode>();
-            // Null nodes are skipped when drawing but not here, so a null node would fail at this
-            // point.
+            // Null nodes, from hidden styles, are skipped here as when drawing.
             foreach (TextNode c in textNodes)
             {
+                if (c == null)
+                    continue;
                 XmlTextNode node = new XmlTextNode();
                 node.Style = c.Style;
                 node.Text = c.Text;
@@ -237,6 +239,16 @@ namespace Telsalia.Interface.Conversations
             for (int i = 0; i < m_Conversation.Lines.Count; i++)
             {
                 XmlLine line = m_Conversation.Lines[i];
+                // Each node in its current style; a hidden style gives null, and a line with no
+                // node shown is left out.
+                List<TextNode> nodes = new List<TextNode>();
+                if (line != null)
+                {
+                    foreach (XmlTextNode node in line.TextNodes)
+                        nodes.Add(node == null || node.Text == "" ? null : GetTextNode(node));
+                    if (!nodes.Exists(n => n != null && n.Text != ""))
+                        continue;
+                }
                 // A line is shown only when it is within the last totalLines lines and within the
                 // time window; -1 means all lines.
                 if (line != null && (i >= m_Conversation.Lines.Count - totalLines && line.Stamp >= startAt && line.Stamp <= endAt))
@@ -266,24 +278,11 @@ namespace Telsalia.Interface.Conversations
                     SelectionHangingIndent = 20;
 
                     // Add nodes
-                    for (int j = 0; j < line.TextNodes.Count; j++)
+                    for (int j = 0; j < nodes.Count; j++)
                     {
-                        if (line.TextNodes[j] != null && line.TextNodes[j].Text != "")
+                        TextNode r = nodes[j];
+                        if (r != null)
                         {
-                            int number = 1;
-                            TextNode r;
-                            // A numeric style is a stored style number; anything else is a
-                            // serialized style string.
-                            if (Int32.TryParse(line.TextNodes[j].Style, out number))
-                            {
-                                r = FCSControl.GetTextNode((FCSObjects)number, line.TextNodes[j].Text);
-                            }
-                            else
-                            {
-                                FCSSetting fcsSetting = FCSSetting.FromString(line.TextNodes[j].Style);
-                                r = FCSControl.GetFromFCSSetting(fcsSetting, new FCSSetting(null, FontStyle.Regular, Color.Empty, Color.Empty, FCSStyle.Default, "%t"), line.TextNodes[j].Text);
-                            }
-
                             this.SelectionColor = r.Color;
                             if (r.Font != null)
                                 this.SelectionFont = r.Font;
@@ -303,8 +302,8 @@ namespace Telsalia.Interface.Conversations
                         }
                     }
                 }
-                // A newline is added for every stored line once text exists, including skipped
-                // ones, so hidden lines can leave blank rows.
+                // A newline is added for each line not left out above once text exists, so lines
+                // outside the range and the marks where sessions closed leave blank rows.
                 if (this.Text.Length > 0)
                     this.SelectedText = Environment.NewLine;
                 // The character limit applies per line, so the count resets here.
@@ -313,6 +312,18 @@ namespace Telsalia.Interface.Conversations
             this.SelectionStart = this.Text.Length;
             this.SelectionLength = 0;
             this.ScrollToCaret();
+        }
+
+        /// <summary>
+        /// A numeric style is a stored style number; anything else is a serialized style string.
+        /// </summary>
+        private static TextNode GetTextNode(XmlTextNode node)
+        {
+            int number;
+            if (Int32.TryParse(node.Style, out number))
+                return FCSControl.GetTextNode((FCSObjects)number, node.Text);
+            FCSSetting fcsSetting = FCSSetting.FromString(node.Style);
+            return FCSControl.GetFromFCSSetting(fcsSetting, new FCSSetting(null, FontStyle.Regular, Color.Empty, Color.Empty, FCSStyle.Default, "%t"), node.Text);
         }
 
         protected override void OnResize(EventArgs e)
@@ -593,8 +604,11 @@ namespace Telsalia.Interface.Conversations
         public TextNode(FCSObjects style, string text)
         {
             TextNode r = FCSControl.GetTextNode(style, text);
-            // Named styles are stored by their number, which RefreshText parses back.
+            // Named styles are stored by their number, which RefreshText parses back. A hidden
+            // style gives an empty node, which is not drawn.
             this.m_StyleText = ((int)style).ToString();
+            if (r == null)
+                return;
             this.m_Font = r.Font;
             this.m_Color = r.Color;
             this.m_Text = r.Text.Replace("\0", "");            
