@@ -97,6 +97,7 @@ namespace Telsalia.Interface
         {
             base.OnClick(e);
             m_Form.Activate();
+            m_Form.Refresh();
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -110,7 +111,7 @@ namespace Telsalia.Interface
                 e.Graphics.FillRectangle(back, bounds);
             using (Pen border = new Pen(active ? strip.ActiveBorderColor : strip.InactiveBorderColor))
                 e.Graphics.DrawRectangle(border, bounds);
-            TextRenderer.DrawText(e.Graphics, Text, active ? new Font(Font, FontStyle.Bold) : Font, bounds,
+            TextRenderer.DrawText(e.Graphics, Text, Font, bounds,
                 active ? SystemColors.ControlText : strip.InactiveForeColor, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter);
         }
     }

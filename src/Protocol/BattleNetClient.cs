@@ -289,6 +289,9 @@ namespace Telsalia.Protocol
                         break;
                     m_frmProfile.Invoke(new MethodInvoker(delegate()
                     {
+                        // A packet that waited while the connection closed is dropped.
+                        if (!m_SocketConnected)
+                            return;
                         if (Program.MainForm.ShowPackets)
                             m_frmProfile.RichTextBox.AddTextNodes(new TextNode(Color.DodgerBlue, "RECEIVED PACKET:" + Environment.NewLine + DataFormatter.Format(packet)));
                         try

@@ -135,8 +135,12 @@ namespace Telsalia.Interface.Conversations
 		public static TextNode GetTextNode(FCSObjects key, string text)
 		{
 			// The default is passed separately because a Default style reads its template from the
-			// hard coded setting, not from the saved one.
-			return GetFromFCSSetting(GetCurrentSetting(key), GetDefaultSetting(key), text);
+			// hard coded setting, not from the saved one. The node is stored by its style number, as
+			// named styles are, so that a redraw takes the style as it is then.
+			TextNode node = GetFromFCSSetting(GetCurrentSetting(key), GetDefaultSetting(key), text);
+			if (node != null)
+				node.SetStyle(key, text);
+			return node;
 		}
 
 		public static TextNode GetFromFCSSetting(FCSSetting setting, FCSSetting defaultStyle, string text)

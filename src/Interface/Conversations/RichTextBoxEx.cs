@@ -118,7 +118,7 @@ namespace Telsalia.Interface.Conversations
                         if (stamp != null)
                         {
                             this.SelectionColor = stamp.Color;
-                            this.SelectedText = stamp.Text;
+                            this.AddText(stamp.Text, stamp.Color, null);
                             charCount += stamp.Text.Length;
                         }
 
@@ -140,12 +140,12 @@ namespace Telsalia.Interface.Conversations
                                 {
                                     // If we exceed 300 chars and are more than maxChars characters:
                                     if (charCount + 3 < maxchars)
-                                        this.SelectedText = textNodes[i].Text.Substring(0, maxchars - charCount - 3) + "...";
+                                        this.AddText(textNodes[i].Text.Substring(0, maxchars - charCount - 3) + "...", textNodes[i].Color, textNodes[i].Font);
                                     // We then cut off the rest.
                                 }
                                 else
                                 {
-                                    this.SelectedText = textNodes[i].Text;
+                                    this.AddText(textNodes[i].Text, textNodes[i].Color, textNodes[i].Font);
                                 }
                                 // The full length is counted even when truncated, so every later
                                 // node on the line is dropped.
@@ -186,7 +186,7 @@ namespace Telsalia.Interface.Conversations
                     continue;
                 XmlTextNode node = new XmlTextNode();
                 node.Style = c.Style;
-                node.Text = c.Text;
+                node.Text = c.Source;
                 line.TextNodes.Add(node);
             }
             line.Stamp = DateTime.Now;
@@ -270,7 +270,7 @@ namespace Telsalia.Interface.Conversations
                     if (stamp != null)
                     {
                         this.SelectionColor = stamp.Color;
-                        this.SelectedText = stamp.Text;
+                        this.AddText(stamp.Text, stamp.Color, null);
                         charCount += stamp.Text.Length;
                     }
 
@@ -291,12 +291,12 @@ namespace Telsalia.Interface.Conversations
                             {
                                 // If we exceed 300 chars and are more than maxChars characters:
                                 if (charCount + 3 < maxchars)
-                                    this.SelectedText = r.Text.Substring(0, maxchars - charCount - 3) + "...";
+                                    this.AddText(r.Text.Substring(0, maxchars - charCount - 3) + "...", r.Color, r.Font);
                                 // We then cut off the rest.
                             }
                             else
                             {
-                                this.SelectedText = r.Text;
+                                this.AddText(r.Text, r.Color, r.Font);
                             }
                             charCount += r.Text.Length;
                         }
@@ -312,6 +312,22 @@ namespace Telsalia.Interface.Conversations
             this.SelectionStart = this.Text.Length;
             this.SelectionLength = 0;
             this.ScrollToCaret();
+        }
+
+        /// <summary>
+        /// Adds text at the caret in the given colour, and font when one is given. Mono's
+        /// RichTextBox gives text added within a line the format of the text before it, so the
+        /// format is set on the added text.
+        /// </summary>
+        private void AddText(string text, Color color, Font font)
+        {
+            int start = this.SelectionStart;
+            this.SelectedText = text;
+            this.Select(start, text.Length);
+            if (font != null)
+                this.SelectionFont = font;
+            this.SelectionColor = color;
+            this.Select(start + text.Length, 0);
         }
 
         /// <summary>
@@ -555,6 +571,7 @@ namespace Telsalia.Interface.Conversations
         private string m_Text = "";
         private Font m_Font;
         private string m_StyleText;
+        private string m_Source;
         
         public Color Color
         {
@@ -574,6 +591,24 @@ namespace Telsalia.Interface.Conversations
         public string Style
         {
             get { return m_StyleText; }
+        }
+
+        /// <summary>
+        /// The text as given, before a named style's template: what the log keeps, so that a
+        /// redraw applies the template once.
+        /// </summary>
+        public string Source
+        {
+            get { return m_Source ?? m_Text; }
+        }
+
+        /// <summary>
+        /// Marks the node as made in a named style from the given text.
+        /// </summary>
+        internal void SetStyle(FCSObjects style, string source)
+        {
+            this.m_StyleText = ((int)style).ToString();
+            this.m_Source = source.Replace("\0", "");
         }
 
         public TextNode(Color color, string text)
@@ -606,7 +641,7 @@ namespace Telsalia.Interface.Conversations
             TextNode r = FCSControl.GetTextNode(style, text);
             // Named styles are stored by their number, which RefreshText parses back. A hidden
             // style gives an empty node, which is not drawn.
-            this.m_StyleText = ((int)style).ToString();
+            SetStyle(style, text);
             if (r == null)
                 return;
             this.m_Font = r.Font;
