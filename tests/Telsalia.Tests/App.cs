@@ -33,6 +33,14 @@ namespace Telsalia.Tests
         }
 
         /// <summary>
+        /// A window's control, by the name of its field.
+        /// </summary>
+        public static T Field<T>(object form, string name)
+        {
+            return (T)form.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form);
+        }
+
+        /// <summary>
         /// Runs the window messages until the condition holds; fails after ten seconds.
         /// </summary>
         public static void WaitFor(Func<bool> condition, string what)
@@ -45,6 +53,28 @@ namespace Telsalia.Tests
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(10);
             }
+        }
+    }
+
+    /// <summary>
+    /// A test with a fresh application folder and the main window shown.
+    /// </summary>
+    public abstract class WithMainWindow : IDisposable
+    {
+        protected readonly frmMain m_Main;
+
+        protected WithMainWindow()
+        {
+            App.Reset();
+            m_Main = new frmMain(new string[0]);
+            Program.MainForm = m_Main;
+            m_Main.Show();
+        }
+
+        public void Dispose()
+        {
+            m_Main.Close();
+            m_Main.Dispose();
         }
     }
 }

@@ -12,11 +12,6 @@ namespace Telsalia.Tests
     [Collection("server")]
     public class CommandsTests
     {
-        private static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         [Fact]
         public void ManagersKeepUsersCommandsAndFlags()
         {
@@ -26,36 +21,36 @@ namespace Telsalia.Tests
                 flags.Show();
                 foreach (string name in new string[] { "A", "Z" })
                 {
-                    Field<TextBox>(flags, "txtName").Text = name;
-                    Field<Button>(flags, "btnAdd").PerformClick();
+                    App.Field<TextBox>(flags, "txtName").Text = name;
+                    App.Field<Button>(flags, "btnAdd").PerformClick();
                 }
-                Field<Button>(flags, "btnRemove").PerformClick();
+                App.Field<Button>(flags, "btnRemove").PerformClick();
             }
             using (frmUserEntryManager users = new frmUserEntryManager())
             {
                 users.Show();
-                Field<Button>(users, "btnNew").PerformClick();
-                Field<TextBox>(users, "txtName").Text = "ops";
-                Field<ComboBox>(users, "cboType").SelectedItem = XmlEntryType.Group;
-                Field<Button>(users, "btnSave").PerformClick();
-                Field<Button>(users, "btnNew").PerformClick();
-                Field<TextBox>(users, "txtName").Text = "Bea";
-                Field<CheckedListBox>(users, "lstFlags").SetItemChecked(0, true);
-                Field<Button>(users, "btnSave").PerformClick();
+                App.Field<Button>(users, "btnNew").PerformClick();
+                App.Field<TextBox>(users, "txtName").Text = "ops";
+                App.Field<ComboBox>(users, "cboType").SelectedItem = XmlEntryType.Group;
+                App.Field<Button>(users, "btnSave").PerformClick();
+                App.Field<Button>(users, "btnNew").PerformClick();
+                App.Field<TextBox>(users, "txtName").Text = "Bea";
+                App.Field<CheckedListBox>(users, "lstFlags").SetItemChecked(0, true);
+                App.Field<Button>(users, "btnSave").PerformClick();
                 users.SetGroups(new List<string> { "ops" });
-                Field<TextBox>(users, "txtName").Text = "Bee";
-                Field<Button>(users, "btnSave").PerformClick();
+                App.Field<TextBox>(users, "txtName").Text = "Bee";
+                App.Field<Button>(users, "btnSave").PerformClick();
             }
             using (frmCommandManager commands = new frmCommandManager())
             {
                 commands.Show();
-                Field<Button>(commands, "btnNew").PerformClick();
-                Field<TextBox>(commands, "txtName").Text = "hello";
-                Field<TextBox>(commands, "txtFunction").Text = "greet.hello";
-                Field<TextBox>(commands, "txtAliases").Text = "Hello, hi";
-                Field<CheckedListBox>(commands, "lstFlags").SetItemChecked(0, true);
-                Field<TextBox>(commands, "txtArguments").Text = "text";
-                Field<Button>(commands, "btnSave").PerformClick();
+                App.Field<Button>(commands, "btnNew").PerformClick();
+                App.Field<TextBox>(commands, "txtName").Text = "hello";
+                App.Field<TextBox>(commands, "txtFunction").Text = "greet.hello";
+                App.Field<TextBox>(commands, "txtAliases").Text = "Hello, hi";
+                App.Field<CheckedListBox>(commands, "lstFlags").SetItemChecked(0, true);
+                App.Field<TextBox>(commands, "txtArguments").Text = "text";
+                App.Field<Button>(commands, "btnSave").PerformClick();
             }
 
             CommandControl.Reload();
@@ -72,7 +67,7 @@ namespace Telsalia.Tests
             Assert.Equal(3, bee.Edits.Count);
 
             using (frmSyntaxEditor syntax = new frmSyntaxEditor(null, hello))
-                Assert.Equal("text", Field<ListView>(syntax, "lvGroups").Items[0].Text);
+                Assert.Equal("text", App.Field<ListView>(syntax, "lvGroups").Items[0].Text);
 
             string[] args = new string[] { "hello" };
             Assert.Equal("expected 1 argument: hello <text>", CommandProcessor.CheckSyntax(hello, ref args));

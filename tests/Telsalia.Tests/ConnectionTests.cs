@@ -31,24 +31,8 @@ namespace Telsalia.Tests
     }
 
     [Collection("server")]
-    public class ConnectionTests : IDisposable
+    public class ConnectionTests : WithMainWindow
     {
-        private readonly frmMain m_Main;
-
-        public ConnectionTests()
-        {
-            App.Reset();
-            m_Main = new frmMain(new string[0]);
-            Program.MainForm = m_Main;
-            m_Main.Show();
-        }
-
-        public void Dispose()
-        {
-            m_Main.Close();
-            m_Main.Dispose();
-        }
-
         public static frmProfile Open(frmMain main, string name, string connection)
         {
             App.WriteProfile(name, "[Connection]\nUsername=" + name + "\nPassword=secret\nProduct=STAR\nCDKey=1111-2222-3333\nHomeChannel=Lobby\n" + connection);

@@ -13,11 +13,6 @@ namespace Telsalia.Tests
 {
     public class InterfaceTests
     {
-        private static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         private static Color ColorAt(RichTextBox box, string text)
         {
             box.Select(box.Text.IndexOf(text), text.Length);
@@ -55,9 +50,9 @@ namespace Telsalia.Tests
             using (frmLogViewer viewer = new frmLogViewer())
             {
                 viewer.Show();
-                Field<ListBox>(viewer, "lstProfiles").SelectedItem = "prof";
-                Field<ListBox>(viewer, "lstDays").SelectedItem = DateTime.Today.ToString("yyyy-MM-dd");
-                string shown = Field<RichTextBoxEx>(viewer, "rtbLog").Text;
+                App.Field<ListBox>(viewer, "lstProfiles").SelectedItem = "prof";
+                App.Field<ListBox>(viewer, "lstDays").SelectedItem = DateTime.Today.ToString("yyyy-MM-dd");
+                string shown = App.Field<RichTextBoxEx>(viewer, "rtbLog").Text;
                 Assert.Contains(DateTime.Today.ToLongDateString(), shown);
                 Assert.Contains("[bob] hi there", shown);
             }
@@ -73,7 +68,7 @@ namespace Telsalia.Tests
                 using (frmGlobalConfiguration config = new frmGlobalConfiguration())
                 {
                     config.Show();
-                    TabControl tabs = Field<TabControl>(config, "tabs");
+                    TabControl tabs = App.Field<TabControl>(config, "tabs");
                     foreach (Control control in tabs.TabPages[1].Controls)
                     {
                         if (control is CheckBox && control.Text == "Show joins and leaves")
@@ -81,12 +76,12 @@ namespace Telsalia.Tests
                         if (control is ComboBox && ((ComboBox)control).Items.Contains("Join order"))
                             ((ComboBox)control).SelectedIndex = 1;
                     }
-                    ListBox styles = Field<ListBox>(config, "lstStyles");
+                    ListBox styles = App.Field<ListBox>(config, "lstStyles");
                     styles.SelectedItem = FCSObjects.Chatroom_Talk_EmotedName;
-                    Field<ComboBox>(config, "cboStyleType").SelectedItem = FCSStyle.Hidden;
+                    App.Field<ComboBox>(config, "cboStyleType").SelectedItem = FCSStyle.Hidden;
                     styles.SelectedItem = FCSObjects.Chatroom_Talk_UserName;
-                    Field<ColorComboBox>(config, "cboColor").SelectedColor = Color.Lime;
-                    Field<Button>(config, "btnSave").PerformClick();
+                    App.Field<ColorComboBox>(config, "cboColor").SelectedColor = Color.Lime;
+                    App.Field<Button>(config, "btnSave").PerformClick();
                 }
             }
             INIControl saved = new INIControl(ProfileControl.Global.IniParser.Path, null);
@@ -109,7 +104,7 @@ namespace Telsalia.Tests
             {
                 Program.MainForm = main;
                 main.Show();
-                MdiTabStrip tabs = Field<MdiTabStrip>(main, "tabs");
+                MdiTabStrip tabs = App.Field<MdiTabStrip>(main, "tabs");
                 Assert.True(tabs.Visible);
                 main.OpenProfile("one");
                 main.OpenProfile("two");
@@ -123,9 +118,9 @@ namespace Telsalia.Tests
 
                 main.Size = new Size(700, 500);
                 typeof(Form).GetMethod("OnResizeEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { EventArgs.Empty });
-                Field<ToolStripMenuItem>(main, "mnuToolsMinimize").PerformClick();
+                App.Field<ToolStripMenuItem>(main, "mnuToolsMinimize").PerformClick();
                 Assert.False(main.Visible);
-                Field<ToolStripMenuItem>(main, "mnuNotifyRestore").PerformClick();
+                App.Field<ToolStripMenuItem>(main, "mnuNotifyRestore").PerformClick();
                 Assert.True(main.Visible);
                 Assert.Equal(new Size(700, 500), main.Size);
                 main.Close();

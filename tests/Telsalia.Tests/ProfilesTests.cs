@@ -8,11 +8,6 @@ namespace Telsalia.Tests
 {
     public class ProfilesTests
     {
-        private static T Field<T>(object form, string name)
-        {
-            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-        }
-
         [Fact]
         public void ConfigurationSavesRenamesAndOffersTheCDKeys()
         {
@@ -22,8 +17,8 @@ namespace Telsalia.Tests
                 keys.Show();
                 foreach (string key in new string[] { "AAAA-BBBB", "CCCC-DDDD" })
                 {
-                    Field<TextBox>(keys, "txtKey").Text = key;
-                    Field<Button>(keys, "btnAdd").PerformClick();
+                    App.Field<TextBox>(keys, "txtKey").Text = key;
+                    App.Field<Button>(keys, "btnAdd").PerformClick();
                 }
             }
             Profile alpha = ProfileControl.MakeProfile("alpha");
@@ -33,15 +28,15 @@ namespace Telsalia.Tests
             {
                 config.Show();
                 config.EditProfile(ProfileControl.GetProfile("ALPHA"));
-                ComboBox cdKey = Field<ComboBox>(config, "cboCDKey");
+                ComboBox cdKey = App.Field<ComboBox>(config, "cboCDKey");
                 Assert.Equal(new object[] { "AAAA-BBBB", "CCCC-DDDD" }, new System.Collections.ArrayList(cdKey.Items).ToArray());
                 cdKey.Text = "CCCC-DDDD";
-                Field<TextBox>(config, "txtServer").Text = "127.0.0.1";
-                Field<TextBox>(config, "txtQuickChannels").Text = "Op Room\r\nClan Home";
-                Field<ComboBox>(config, "cboState").SelectedIndex = 1;
-                Field<CheckBox>(config, "chkLoadOnStart").Checked = true;
-                Field<TextBox>(config, "txtName").Text = "beta";
-                Field<Button>(config, "btnSave").PerformClick();
+                App.Field<TextBox>(config, "txtServer").Text = "127.0.0.1";
+                App.Field<TextBox>(config, "txtQuickChannels").Text = "Op Room\r\nClan Home";
+                App.Field<ComboBox>(config, "cboState").SelectedIndex = 1;
+                App.Field<CheckBox>(config, "chkLoadOnStart").Checked = true;
+                App.Field<TextBox>(config, "txtName").Text = "beta";
+                App.Field<Button>(config, "btnSave").PerformClick();
             }
 
             Assert.False(File.Exists(Path.Combine(folder, "alpha.fbp")));
@@ -74,7 +69,7 @@ namespace Telsalia.Tests
                 Assert.False(hidden.Visible);
                 Assert.False(ProfileControl.GetProfile("closed").Open);
 
-                ToolStripMenuItem unhide = Field<ToolStripMenuItem>(main, "mnuToolsUnhide");
+                ToolStripMenuItem unhide = App.Field<ToolStripMenuItem>(main, "mnuToolsUnhide");
                 unhide.DropDownItems[1].PerformClick();
                 Assert.True(hidden.Visible);
                 Assert.Single(unhide.DropDownItems);

@@ -32,24 +32,8 @@ namespace Telsalia.Tests
     }
 
     [Collection("server")]
-    public class ProxyTests : IClassFixture<ProxyFixture>, IDisposable
+    public class ProxyTests : WithMainWindow, IClassFixture<ProxyFixture>
     {
-        private readonly frmMain m_Main;
-
-        public ProxyTests()
-        {
-            App.Reset();
-            m_Main = new frmMain(new string[0]);
-            Program.MainForm = m_Main;
-            m_Main.Show();
-        }
-
-        public void Dispose()
-        {
-            m_Main.Close();
-            m_Main.Dispose();
-        }
-
         [Theory]
         [InlineData(0, "Kim")]
         [InlineData(1, "Lee")]
