@@ -464,12 +464,28 @@ namespace Telsalia
         private void mnuHelpDocs_Click(object sender, EventArgs e)
         {
             // The path is built from the current working directory.
-            System.Diagnostics.Process.Start(Environment.CurrentDirectory + @"\readme.txt");
+            OpenDocument(Path.Combine(Environment.CurrentDirectory, "readme.txt"));
         }
 
         private void mnuHelpOnline_Click(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start("http://telsalia.example/");
+            OpenDocument("http://telsalia.example/");
+        }
+
+        /// <summary>
+        /// Opens a file or address with the system's opener. Mono hands neither to the desktop's
+        /// opener, so there xdg-open is asked directly.
+        /// </summary>
+        private static void OpenDocument(string target)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(target);
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+                System.Diagnostics.Process.Start("xdg-open", "\"" + target + "\"");
+            }
         }
 
         private void mnuHelpAbout_Click(object sender, EventArgs e)

@@ -405,6 +405,20 @@ namespace Telsalia
                 m_PacketThread.AddQueue(text);
         }
 
+        /// <summary>
+        /// Mono draws an MDI child's caption again only when its size changes, so a new title
+        /// nudges the width.
+        /// </summary>
+        protected override void OnTextChanged(EventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (IsMdiChild && WindowState == FormWindowState.Normal && IsHandleCreated)
+            {
+                Width += 1;
+                Width -= 1;
+            }
+        }
+
         private void frmProfile_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (m_PacketThread != null)
