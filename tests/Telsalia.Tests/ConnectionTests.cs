@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -84,6 +85,7 @@ namespace Telsalia.Tests
             b.PacketThread.AddQueue("/join Other");
             App.WaitFor(() => a.Channel.Users.Count == 1 && b.Text.StartsWith("Bob - Channel Other (1)"), "join");
             Assert.Contains("Bob has left the channel.", a.RichTextBox.Text);
+            Assert.Contains(App.Field<ToolStripDropDownButton>(b, "mnuChannels").DropDownItems.Cast<ToolStripItem>(), item => item.Text == "Other");
 
             b.PacketThread.Socket_Disconnect();
             App.WaitFor(() => b.Channel.Users.Count == 0 && b.Text == "Bob - Offline", "disconnect");
