@@ -72,6 +72,7 @@ namespace Telsalia {
             this.grpGroupsList.Text = "Groups List";
             this.lvGroups.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.lvGroups.BackColor = Color.Black;
+            this.lvGroups.CheckBoxes = true;
             this.lvGroups.Columns.AddRange(new ColumnHeader[] { this.columnGroup });
             this.lvGroups.ForeColor = Color.White;
             this.lvGroups.FullRowSelect = true;
