@@ -56,12 +56,12 @@ namespace Telsalia.Profiles
 
         /// <summary>
         /// Returns the profile of that name, made (with its file) when there is none. A profile
-        /// made over an existing file reads it.
+        /// that is not open is read again from its file, which an import may have replaced.
         /// </summary>
         public static Profile MakeProfile(string name)
         {
             Profile profile = GetProfile(name);
-            if (profile == null)
+            if (profile == null || !profile.Open)
             {
                 m_Profiles.RemoveAll(p => p.ProfileName.Equals(name, StringComparison.OrdinalIgnoreCase));
                 profile = Load(name);
