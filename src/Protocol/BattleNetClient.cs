@@ -187,7 +187,15 @@ namespace Telsalia.Protocol
         public override bool Socket_Disconnect()
         {
             if (base.Socket_Disconnect())
+            {
+                // Not connected yet: a connect still under way is given up.
+                if (m_Socket != null && !m_SocketConnected)
+                {
+                    m_Socket.Close();
+                    m_Socket = null;
+                }
                 return true;
+            }
 
             // The socket was connected: the base has shut it; close it, clear the views, and let
             // the base run a queued reconnect.
