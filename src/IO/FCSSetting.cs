@@ -19,12 +19,12 @@ namespace Telsalia.IO
         private FCSStyle m_StyleType;
         private string m_StyleCustom;
 
-        public string FontFamily { get { return m_FontFamily; } set { m_FontFamily = value; } }
-        public FontStyle FontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
-        public Color ColorFore { get { return m_ColorFore; } set { m_ColorFore = value; } }
-        public Color ColorBack { get { return m_ColorBack; } set { m_ColorBack = value; } }
-        public FCSStyle StyleType { get { return m_StyleType; } set { m_StyleType = value; } }
-        public string StyleCustom { get { return m_StyleCustom; } set { m_StyleCustom = value; } }
+        public string FontFamily { get { return m_FontFamily; } }
+        public FontStyle FontStyle { get { return m_FontStyle; } }
+        public Color ColorFore { get { return m_ColorFore; } }
+        public Color ColorBack { get { return m_ColorBack; } }
+        public FCSStyle StyleType { get { return m_StyleType; } }
+        public string StyleCustom { get { return m_StyleCustom; } }
 
         public FCSSetting(string fontFamily, FontStyle fontStyle, Color colorFore, Color colorBack, FCSStyle styleType, string styleCustom)
         {

@@ -11,8 +11,6 @@ namespace MBNCSUtil
     {
         private readonly List<byte> m_Data = new List<byte>();
 
-        public int Count { get { return m_Data.Count; } }
-
         public void InsertByte(byte value) { m_Data.Add(value); }
 
         public void InsertByteArray(byte[] value) { m_Data.AddRange(value); }

@@ -15,10 +15,6 @@ namespace MBNCSUtil
             m_Data = data;
         }
 
-        public int Position { get { return m_Index; } }
-
-        public int Length { get { return m_Data.Length; } }
-
         public byte ReadByte() { return m_Data[m_Index++]; }
 
         public short ReadInt16()

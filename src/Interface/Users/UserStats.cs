@@ -27,8 +27,6 @@ namespace Telsalia.Interface.Users
         /// </summary>
         public Diablo2Stats Diablo2 { get { return m_Diablo2; } }
 
-        public WarCraft3Stats WarCraft3 { get { return m_WarCraft3; } }
-
         /// <summary>
         /// The clan tag of a strategy-game user, otherwise empty.
         /// </summary>
