@@ -679,8 +679,8 @@ namespace Telsalia
             m_LastPositionW = this.Width;
             m_LastPositionH = this.Height;
             this.notifyIcon.Visible = true;
-            // NotifyIcon.Text accepts at most 63 characters; a longer value throws.
-            this.notifyIcon.Text = Text;
+            // NotifyIcon.Text accepts at most 63 characters.
+            this.notifyIcon.Text = Text.Length > 63 ? Text.Substring(0, 63) : Text;
             Hide();
         }
 

@@ -75,6 +75,7 @@ namespace Telsalia
             this.Name = "frmOpenProfile";
             this.Text = "Open Profile";
             this.Activated += new EventHandler(this.frmOpenProfile_Activated);
+            this.Load += new EventHandler(this.frmOpenProfile_Activated);
             this.ResumeLayout(false);
         }
 

@@ -193,6 +193,7 @@ namespace Telsalia.Protocol
                 {
                     m_Socket.Close();
                     m_Socket = null;
+                    m_frmProfile.Channel.Disconnect();
                 }
                 return true;
             }

@@ -148,6 +148,10 @@ namespace Telsalia.Tests
                     App.WaitFor(() => bee.RichTextBox.Text.Contains("<Ace> The trigger is !"), "the trigger");
                     foreach (string answer in new string[] { "two", "three", "four", "five" })
                         Assert.Contains("<Ace> Hello " + answer + ", you have A", bee.RichTextBox.Text);
+                    // A whisper from outside Ace's channel.
+                    Say(bee, "/join Elsewhere");
+                    Say(bee, "/w Ace !hello outside");
+                    App.WaitFor(() => bee.RichTextBox.Text.Contains("Ace whispers: Hello outside, you have A"), "the answer outside the channel");
                 }
                 finally
                 {

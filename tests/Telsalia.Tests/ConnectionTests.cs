@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -89,8 +90,43 @@ namespace Telsalia.Tests
 
             b.PacketThread.Socket_Disconnect();
             App.WaitFor(() => b.Channel.Users.Count == 0 && b.Text == "Bob - Offline", "disconnect");
+            // Disconnect while the connect is still under way.
+            b.PacketThread.Socket_Connect();
+            b.PacketThread.Socket_Disconnect();
+            Assert.Equal("Bob - Offline", b.Text);
             b.PacketThread.Socket_Connect();
             App.WaitFor(() => a.Channel.Users.Count == 2, "reconnect");
+        }
+
+        [Fact]
+        public void ChannelListsAndHeadersFollowLeavesAndRejoinsInEveryOrder()
+        {
+            frmProfile kim = Open("Kim", "Server=127.0.0.1\nHomeChannel=Hall\n");
+            frmProfile lee = Open("Lee", "Server=127.0.0.1\nHomeChannel=Hall\n");
+            frmProfile max = Open("Max", "Server=127.0.0.1\nHomeChannel=Hall\n");
+            App.WaitFor(() => kim.Channel.Users.Count == 3, "all in the hall");
+            List<frmProfile> room = new List<frmProfile>();
+            // Default order (operators on top), then alphabetical ascending.
+            foreach (int order in new int[] { 0, 6 })
+            {
+                ProfileControl.Global.SetSetting("Interface", "OrderChannel", order);
+                string channel = "Room" + order;
+                // Lee goes first and holds ops; then users leave and come back in other orders.
+                foreach (frmProfile p in new frmProfile[] { lee, kim, max, lee, kim, lee, max, kim })
+                {
+                    bool leaving = room.Contains(p);
+                    if (leaving) room.Remove(p); else room.Add(p);
+                    p.PacketThread.AddQueue("/join " + (leaving ? "Hall" : channel));
+                    string[] names = room.Select(u => u.Profile.ProfileName).OrderBy(n => n).ToArray();
+                    App.WaitFor(() => room.All(u =>
+                        ((ListView)u.Controls.Find("lvChannel", true)[0]).Items.Cast<ListViewItem>().Select(i => i.Name).OrderBy(n => n).SequenceEqual(names) &&
+                        u.Controls.Find("lblChannel", true)[0].Text == " - " + channel + " - " + names.Length + " Users - " &&
+                        u.Text.Contains(channel + " (" + names.Length + ")")), string.Join(", ", names) + " in " + channel);
+                }
+                foreach (frmProfile p in room)
+                    p.PacketThread.AddQueue("/join Hall");
+                room.Clear();
+            }
         }
 
         [Fact]

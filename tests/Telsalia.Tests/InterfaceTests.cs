@@ -34,12 +34,18 @@ namespace Telsalia.Tests
                 Assert.Contains("<bob> hi there", chat.Text);
                 Assert.Equal(Color.Yellow.ToArgb(), ColorAt(chat, "<bob>").ToArgb());
 
-                ProfileControl.Global.SetSetting("FontColorStyle", "Chatroom_Talk_UserName", new FCSSetting(null, FontStyle.Regular, Color.Red, Color.Black, FCSStyle.Custom, "[%t] "));
+                ProfileControl.Global.SetSetting("FontColorStyle", "Chatroom_Talk_UserName", new FCSSetting(null, FontStyle.Bold, Color.Red, Color.Black, FCSStyle.Custom, "[%t] "));
                 ProfileControl.Global.SetSetting("FontColorStyle", "Chatroom_Information_Info", new FCSSetting(null, FontStyle.Regular, Color.Red, Color.Black, FCSStyle.Hidden, null));
                 chat.RefreshText();
                 Assert.Contains("[bob] hi there", chat.Text);
                 Assert.Equal(Color.Red.ToArgb(), ColorAt(chat, "[bob]").ToArgb());
+                Assert.True(chat.SelectionFont.Bold);
                 Assert.DoesNotContain("info line", chat.Text);
+                chat.AddTextNodes(new TextNode(FCSObjects.Chatroom_Information_Error, "plain"));
+                ColorAt(chat, "hi there");
+                Assert.False(chat.SelectionFont.Bold);
+                ColorAt(chat, "plain");
+                Assert.False(chat.SelectionFont.Bold);
 
                 chat.AddTextNodes(new TextNode(FCSObjects.Chatroom_Information_Info, "hidden now"));
                 chat.AddTextNodes(FCSControl.GetTextNode(FCSObjects.Chatroom_Information_Info, "hidden too"));
@@ -98,7 +104,7 @@ namespace Telsalia.Tests
             App.Reset();
             App.WriteProfile("global", "[StartUp]\nStyleChoice=1\nPositionChoice=1\nPositionL=30\nPositionT=40\n");
             App.WriteProfile("one", "[Connection]\nServer=127.0.0.2\n");
-            App.WriteProfile("two", "[Connection]\nServer=127.0.0.2\n");
+            App.WriteProfile("second-window-with-a-long-name", "[Connection]\nServer=127.0.0.2\n");
             ProfileControl.Initialize();
             using (frmMain main = new frmMain(new string[0]))
             {
@@ -107,9 +113,9 @@ namespace Telsalia.Tests
                 MdiTabStrip tabs = App.Field<MdiTabStrip>(main, "tabs");
                 Assert.True(tabs.Visible);
                 main.OpenProfile("one");
-                main.OpenProfile("two");
+                main.OpenProfile("second-window-with-a-long-name");
                 App.WaitFor(() => tabs.Items.Count == 2, "two tabs");
-                Assert.Same(frmProfile.GetForm("two"), tabs.SelectedTab.Form);
+                Assert.Same(frmProfile.GetForm("second-window-with-a-long-name"), tabs.SelectedTab.Form);
                 tabs.Items[0].PerformClick();
                 App.WaitFor(() => main.ActiveMdiChild == frmProfile.GetForm("one"), "the first window active");
                 Assert.Same(tabs.Items[0], tabs.SelectedTab);
@@ -118,6 +124,7 @@ namespace Telsalia.Tests
 
                 main.Size = new Size(700, 500);
                 typeof(Form).GetMethod("OnResizeEnd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(main, new object[] { EventArgs.Empty });
+                Assert.True(main.Text.Length > 63, main.Text);
                 App.Field<ToolStripMenuItem>(main, "mnuToolsMinimize").PerformClick();
                 Assert.False(main.Visible);
                 App.Field<ToolStripMenuItem>(main, "mnuNotifyRestore").PerformClick();

@@ -324,8 +324,7 @@ namespace Telsalia.Interface.Conversations
             int start = this.SelectionStart;
             this.SelectedText = text;
             this.Select(start, text.Length);
-            if (font != null)
-                this.SelectionFont = font;
+            this.SelectionFont = font ?? this.Font;
             this.SelectionColor = color;
             this.Select(start + text.Length, 0);
         }

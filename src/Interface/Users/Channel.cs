@@ -237,7 +237,7 @@ namespace Telsalia.Interface.Users {
                 m_frmProfile.RichTextBox.AddTextNodes(
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_WhisperedFromName, user),
                     FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_WhisperedFromText, text));
-                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Whisper, GetUserByRealName(username), m_frmProfile.Profile), text);
+                CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.Whisper, GetUserByRealName(username) ?? new ChannelUser(user, username, new UserStats(""), 0, 0), m_frmProfile.Profile), text);
             }
         }
 
@@ -446,17 +446,14 @@ namespace Telsalia.Interface.Users {
                             m_Users[i].Ping = ping;
                             m_Users[i].Flags = (BattleNetUserFlags)flags;
                             m_Users[i].Invisible = invisible;
-                            // The rebuilt item goes into the list view at the same index the user
-                            // holds in m_Users.
-                            m_lv.Items[i] = GetListViewItem(m_Users[i]);
+                            // The rebuilt item replaces the user's item, found by its raw name.
+                            m_lv.Items[m_lv.Items.IndexOfKey(realUsername)] = GetListViewItem(m_Users[i]);
                             return;
                         }
                     }
                     ChannelUser user = new ChannelUser(username, realUsername, stats, ping, flags, invisible);
                     m_Users.Add(user);
                     AddToList(user);
-                    // The header shows the user count, so it is only refreshed when a user is
-                    // added.
                     UpdateHeader();
                 }
             ));
@@ -469,11 +466,12 @@ namespace Telsalia.Interface.Users {
             m_frmProfile.Invoke(new ChannelDelegate(
                 delegate {
                     for (int i = 0; i < m_Users.Count; i++) {
-                        // Exact, case-sensitive match on the raw name. The item at the same index
-                        // is removed from the list view.
+                        // Exact, case-sensitive match on the raw name. The list view's item is
+                        // keyed by that name.
                         if (m_Users[i].RealUsername.Equals(username)) {
                             m_Users.RemoveAt(i);
-                            m_lv.Items.RemoveAt(i);
+                            m_lv.Items.RemoveByKey(username);
+                            UpdateHeader();
                             return;
                         }
                     }
