@@ -476,7 +476,7 @@ namespace Telsalia
         /// Opens a file or address with the system's opener. Mono hands neither to the desktop's
         /// opener, so there xdg-open is asked directly.
         /// </summary>
-        private static void OpenDocument(string target)
+        internal static void OpenDocument(string target)
         {
             try
             {

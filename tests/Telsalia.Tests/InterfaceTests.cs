@@ -22,7 +22,7 @@ namespace Telsalia.Tests
         [Fact]
         public void ChatViewRedrawsInNewStylesHidesHiddenOnesAndTheLogViewerShowsTheDay()
         {
-            App.Reset();
+            string folder = App.Reset();
             using (Form form = new Form())
             {
                 RichTextBoxEx chat = new RichTextBoxEx();
@@ -50,6 +50,19 @@ namespace Telsalia.Tests
                 chat.AddTextNodes(new TextNode(FCSObjects.Chatroom_Information_Info, "hidden now"));
                 chat.AddTextNodes(FCSControl.GetTextNode(FCSObjects.Chatroom_Information_Info, "hidden too"));
                 Assert.DoesNotContain("hidden", chat.Text);
+
+                // A clicked link goes to the desktop's opener, here one that notes what it is given.
+                string opened = Path.Combine(folder, "opened");
+                File.WriteAllText(Path.Combine(folder, "xdg-open"), "#!/bin/sh\necho \"$1\" >> " + opened + "\n");
+                System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(folder, "xdg-open")).WaitForExit();
+                string path = Environment.GetEnvironmentVariable("PATH");
+                Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
+                string[] links = new string[] { "http://telsalia.example/page", "http://telsalia.example/other" };
+                foreach (string link in links)
+                    typeof(RichTextBoxEx).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chat, new object[] { new LinkClickedEventArgs(link) });
+                App.WaitFor(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 2, "both links opened");
+                Environment.SetEnvironmentVariable("PATH", path);
+                Assert.Equal(links, File.ReadAllLines(opened));
                 chat.Closing();
             }
 

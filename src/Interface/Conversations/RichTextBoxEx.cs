@@ -554,7 +554,7 @@ namespace Telsalia.Interface.Conversations
             try
             {
                 // Any failure opening the link is ignored so it cannot break the view.
-                System.Diagnostics.Process.Start(e.LinkText);
+                frmMain.OpenDocument(e.LinkText);
                 this.SelectionStart = this.Text.Length;
                 this.SelectionLength = 0;
                 this.ScrollToCaret();
