@@ -202,6 +202,7 @@ namespace Telsalia.Protocol
             // the base run a queued reconnect.
             m_SocketConnected = false;
             m_Socket.Close();
+            m_Socket = null;
             lock (m_Queue)
                 m_Queue.Clear();
             m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "Disconnected."));
@@ -278,6 +279,7 @@ namespace Telsalia.Protocol
         /// </summary>
         private void Socket_Read()
         {
+            Socket socket = m_Socket;
             try
             {
                 byte[] header = new byte[4];
@@ -322,7 +324,8 @@ namespace Telsalia.Protocol
                 return;
             try
             {
-                m_frmProfile.BeginInvoke(new MethodInvoker(delegate() { Socket_Disconnect(); }));
+                // Not when a newer connection has taken this one's place by then.
+                m_frmProfile.BeginInvoke(new MethodInvoker(delegate() { if (socket == m_Socket) Socket_Disconnect(); }));
             }
             catch (Exception)
             {

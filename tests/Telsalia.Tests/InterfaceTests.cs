@@ -58,9 +58,11 @@ namespace Telsalia.Tests
                 string path = Environment.GetEnvironmentVariable("PATH");
                 Environment.SetEnvironmentVariable("PATH", folder + ":" + path);
                 string[] links = new string[] { "http://telsalia.example/page", "http://telsalia.example/other" };
-                foreach (string link in links)
-                    typeof(RichTextBoxEx).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chat, new object[] { new LinkClickedEventArgs(link) });
-                App.WaitFor(() => File.Exists(opened) && File.ReadAllLines(opened).Length == 2, "both links opened");
+                for (int i = 0; i < links.Length; i++)
+                {
+                    typeof(RichTextBoxEx).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(chat, new object[] { new LinkClickedEventArgs(links[i]) });
+                    App.WaitFor(() => File.Exists(opened) && File.ReadAllLines(opened).Length == i + 1, "link " + i + " opened");
+                }
                 Environment.SetEnvironmentVariable("PATH", path);
                 Assert.Equal(links, File.ReadAllLines(opened));
                 chat.Closing();

@@ -46,11 +46,13 @@ namespace Telsalia.Tests
 
             ProcessStartInfo start = new ProcessStartInfo("mono", "Telsalia.exe") { WorkingDirectory = folder, UseShellExecute = false };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            string log = "";
             using (Process telsalia = Process.Start(start))
             {
                 try
                 {
-                    App.WaitFor(() => ReadLog(folder).Contains("greeter.onload()returned void."), "onload");
+                    // Read while the program runs: killed, it may leave the log half written.
+                    App.WaitFor(() => (log = ReadLog(folder)).Contains("greeter.onload()returned void."), "onload");
                 }
                 finally
                 {
@@ -58,7 +60,6 @@ namespace Telsalia.Tests
                 }
             }
             Assert.Equal("a, b, and c !", File.ReadAllText(Path.Combine(folder, "loaded.txt")));
-            string log = ReadLog(folder);
             Assert.Contains("Greeter compiled successfully.", log);
             Assert.Contains("Version: 1.5", log);
             Assert.Contains("Broken failed to compile.", log);
