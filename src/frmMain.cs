@@ -187,6 +187,7 @@ namespace Telsalia
                                 filePath += path + " ";
                             }
                             filePath = filePath.Trim().Trim(new char[] { '"' });
+                            paths.Clear();
                         }
                         else
                         {
@@ -230,7 +231,7 @@ namespace Telsalia
 
         public void ImportProfile()
         {
-            dlgExportProfile.Title = "Import a Profile";
+            dlgImportProfile.Title = "Import a Profile";
             dlgImportProfile.ShowDialog(m_frmProfileConfig);
         }
 
@@ -317,7 +318,7 @@ namespace Telsalia
                 return;
             }
 
-            // Declining the overwrite leaves the existing file untouched.
+            // Declining the overwrite leaves the existing file untouched and reports nothing.
             if (exportLocation.Exists)
             {
                 if (MessageBox.Show("The file " + exportLocation.Name + " already exists.  Do you want to overwrite it?", "Telsalia",
@@ -325,6 +326,8 @@ namespace Telsalia
                 {
                     sourceFile.CopyTo(exportLocation.FullName, true);
                 }
+                else
+                    return;
             }
             else
             {

@@ -210,7 +210,9 @@ namespace Telsalia
                     {
                         rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[ScriptControl] A script compile error " + (err.IsWarning ? "(warning) " : "") + "occured in " + script.ScriptName));
                         rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[ScriptControl] (" + (err.Line - 9) + "," + err.Column + ") Error " + err.ErrorNumber + ": " + err.ErrorText));
-                        rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[ScriptControl] Line: "), new TextNode(Color.Gold, script.SourceLines[err.Line - 9]));
+                        // The script's own lines follow the eight generated ones; an error outside them has no line to show.
+                        if (err.Line > 8 && err.Line - 9 < script.SourceLines.Length)
+                            rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[ScriptControl] Line: "), new TextNode(Color.Gold, script.SourceLines[err.Line - 9]));
 
                     }
                 }

@@ -109,7 +109,7 @@ namespace Telsalia
             cboType.SelectedItem = entry.EntryType;
             lstFlags.Items.Clear();
             foreach (XmlFlag flag in CommandControl.FlagsList)
-                lstFlags.Items.Add(flag.Name, entry.Has.Flags.Contains(flag.Name));
+                lstFlags.Items.Add(flag.Name, entry.Has?.Flags?.Contains(flag.Name) ?? false);
             txtNotes.Lines = entry.Notes == null ? new string[0] : entry.Notes.ToArray();
         }
 
@@ -135,7 +135,7 @@ namespace Telsalia
                 entry.Name = name;
             }
             entry.EntryType = (XmlEntryType)cboType.SelectedItem;
-            entry.Has.Flags = new List<string>();
+            entry.Has = new XmlEntryHas();
             foreach (string flag in lstFlags.CheckedItems)
                 entry.Has.Flags.Add(flag);
             entry.Notes = new List<string>(Array.FindAll(txtNotes.Lines, line => line.Trim() != ""));

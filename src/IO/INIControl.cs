@@ -117,8 +117,9 @@ namespace Telsalia.IO
                             parts = line.Split(new string[] { "=" }, 2, StringSplitOptions.None);
                             key = parts[0].Trim();
                             // An escaped backslash is parked as NUL so that "\\nl" is not read as
-                            // a newline; a plain "\nl" becomes Environment.NewLine.
-                            value = parts[1].Trim().Replace(@"\\", "\0").Replace(@"\nl", Environment.NewLine).Replace("\0", @"\\");
+                            // a newline, and is then read as one backslash; a plain "\nl" becomes
+                            // Environment.NewLine.
+                            value = parts[1].Trim().Replace(@"\\", "\0").Replace(@"\nl", Environment.NewLine).Replace("\0", @"\");
 
                             // A key repeated within a section keeps its last value.
                             if (m_Settings[section.ToUpper()].ContainsKey(key))
@@ -155,14 +156,14 @@ namespace Telsalia.IO
                     // For each key in the dictionary...
                     //
                     foreach (KeyValuePair<string, string> setting in section.Value)
-                        text += setting.Key + "=" + setting.Value.Replace(@"\\", "\0").Replace(Environment.NewLine, @"\nl").Replace("\0", @"\\") + Environment.NewLine;
+                        text += setting.Key + "=" + setting.Value.Replace(@"\", @"\\").Replace(Environment.NewLine, @"\nl") + Environment.NewLine;
 
                     // End the section with an empty line
                     text += Environment.NewLine;
                 }
 
-                // The whole file is rewritten in dictionary order. Newlines are escaped as "\nl",
-                // which mirrors LoadSettings.
+                // The whole file is rewritten in dictionary order. Backslashes are doubled and
+                // newlines are escaped as "\nl", which mirrors LoadSettings.
                 File.WriteAllText(m_Path, text, Encoding.UTF8);
             }
             catch (IOException ex)

@@ -65,7 +65,7 @@ namespace Telsalia.IO
                     File.CreateText(path).Dispose();
                     m_Document = new T();
                 }
-                catch (IOException excs) { MessageBox.Show("File.CreateText() Exception:\r\n" + excs.ToString(), "Telsalia", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); }
+                catch (IOException excs) { MessageBox.Show("File.CreateText() Exception:\r\n" + excs.ToString(), "Telsalia", MessageBoxButtons.OK, MessageBoxIcon.Exclamation); m_Document = new T(); }
             }
             else
             {

@@ -125,15 +125,19 @@ namespace Telsalia.Interaction
                     // Empty entries are removed, so "a  b" gives args {"a", "b"}; args[0] is the
                     // command name.
                     args = command.Split(" ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+                    // A piece of spaces alone names no command.
+                    if (args.Length == 0)
+                        continue;
 
                     // See if its a cross-profile command
                     if (ProfileControl.Global.GetSetting("Interaction", "CommandsCrossProfile").ToBoolean(false))
                     {
                         foreach (Profile prof in ProfileControl.GetOpenProfiles)
                         {
-                            // A piece that is exactly an open profile's name is handed to that
-                            // profile as an in-bot "/name" command.
-                            if (command.Equals(prof.ProfileName, StringComparison.CurrentCultureIgnoreCase))
+                            // A piece that is exactly another open profile's name is handed to
+                            // that profile as an in-bot "/name" command; there it names itself,
+                            // so it is not handed on again.
+                            if (command.Equals(prof.ProfileName, StringComparison.CurrentCultureIgnoreCase) && prof != source.Profile)
                             {
                                 return CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.InBot, source.User, prof), "/" + command);
                             }

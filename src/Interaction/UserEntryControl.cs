@@ -28,6 +28,8 @@ namespace Telsalia.Interaction
 			// EntryList is the document's own list, so any change made through it is what Save
 			// writes back.
 			m_EntryList = m_XmlControl.Document.Users;
+			// A nil entry holds nothing, and every lookup reads each entry's name and type.
+			m_EntryList.RemoveAll(entry => entry == null);
 		}
 
 		public static void Save()
@@ -244,7 +246,9 @@ namespace Telsalia.Interaction
 
 					case XmlEntryType.Client:
 					{
-						string code = user.StatString.ClientCode;
+						// A user seen with no statstring, such as one whispering from outside the
+						// channel, has no stats and no client code.
+						string code = user.StatString == null ? "" : user.StatString.ClientCode;
 						bool isClient;
 
 						// Short names are aliases for sets of client codes. Any other name is
@@ -280,7 +284,7 @@ namespace Telsalia.Interaction
 					}
 
 					case XmlEntryType.Wc3Clan:
-						if (user.StatString.ClanTag.Equals(_entry.Name, StringComparison.CurrentCultureIgnoreCase))
+						if (user.StatString != null && user.StatString.ClanTag.Equals(_entry.Name, StringComparison.CurrentCultureIgnoreCase))
 							matches.Add(_entry);
 						break;
 
@@ -351,7 +355,9 @@ namespace Telsalia.Interaction
 
 			cumulative.Has = new XmlEntryHas();
 			cumulative.Has.Flags = new List<string>();
+			// An entry whose "has" or flags element is missing or nil adds no flags.
 			foreach (XmlEntry _entry in collected)
+				if (_entry.Has != null && _entry.Has.Flags != null)
 				foreach (string flag in _entry.Has.Flags)
 					if (!cumulative.Has.Flags.Contains(flag))
 						cumulative.Has.Flags.Add(flag);

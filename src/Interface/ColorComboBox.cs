@@ -88,9 +88,10 @@ namespace Telsalia.Interface {
 				}
 
 				if (value.IsNamedColor) {
-					// FindString matches by prefix, so the spaced name from GetStringFromColor
-					// finds the list entry that was added in the same spaced form.
-					index = FindString(GetStringFromColor(value), 0);
+					// The spaced name from GetStringFromColor finds the list entry that was added
+					// in the same spaced form; the whole name must match, as "Gray" is also the
+					// start of "Gray Text".
+					index = FindStringExact(GetStringFromColor(value), 0);
 					SelectedIndex = index;
 				} else {
 					// Only R, G and B are written, so any alpha in a non-named colour is lost when
@@ -149,6 +150,9 @@ namespace Telsalia.Interface {
 			if(!m_HideText) {
 				g.DrawString((String)Items[e.Index], e.Font, blackBrush, strRect);
 			}
+			myBrush.Dispose();
+			myPen.Dispose();
+			blackBrush.Dispose();
 		}
 
 		/// <summary>

@@ -22,7 +22,6 @@ namespace Telsalia.Protocol
         private int m_ClientToken;
         private int m_ServerToken;
         private int m_ProxyVersion;
-        private bool m_ProxyAccepted;
         private readonly Queue<string> m_Queue = new Queue<string>();
 
         public BattleNetClient(frmProfile main)
@@ -114,7 +113,6 @@ namespace Telsalia.Protocol
             int port = ServerPort;
             // Through a proxy, its connect reply (SOCKS4 or SOCKS5) comes before any packet.
             m_ProxyVersion = 0;
-            m_ProxyAccepted = false;
             if (m_frmProfile.Profile.GetSetting("AdvConn", "ProxyUse").ToBoolean(false))
             {
                 m_ProxyVersion = m_frmProfile.Profile.GetSetting("AdvConn", "ProxyProtocol").ToInteger(0) == 1 ? 4 : 5;
@@ -212,15 +210,12 @@ namespace Telsalia.Protocol
         }
 
         /// <summary>
-        /// Starts the logon; through a proxy, only once the reader has read its connect reply.
+        /// Starts the logon; through a proxy, once its connect reply is read, and the reader then
+        /// reads packets.
         /// </summary>
         internal override void Socket_ConnectedComplete()
         {
-            if (m_ProxyVersion != 0)
-            {
-                m_ProxyAccepted = true;
-                return;
-            }
+            m_ProxyVersion = 0;
             SendByte((byte)BattleNetProtocolBytes.Game);
 
             m_ClientToken = Environment.TickCount;
@@ -346,56 +341,30 @@ namespace Telsalia.Protocol
         }
 
         /// <summary>
-        /// SOCKS5: the method reply goes to Proxy(), which accepts it through
-        /// Socket_ConnectedComplete or disconnects; then the connect reply is read. SOCKS4: the
-        /// connect reply is read. The logon starts once the proxy reports the connection made.
+        /// SOCKS5: Proxy() reads the method reply and then the connect reply as they come, and
+        /// starts the logon or disconnects. SOCKS4: the connect reply is read here, and the logon
+        /// starts once the proxy reports the connection made.
         /// </summary>
         private bool ReadProxyReply()
         {
-            byte[] reply = new byte[8];
-            string name = "[PROXY] [SOCKS" + m_ProxyVersion + "] ";
-            if (m_ProxyVersion == 5)
+            while (m_ProxyVersion == 5)
             {
-                while (m_Socket.Available < 2)
-                    if (m_Socket.Poll(100000, SelectMode.SelectRead) && m_Socket.Available == 0)
-                        return false;
+                if (!m_Socket.Poll(100000, SelectMode.SelectRead))
+                    continue;
+                if (m_Socket.Available == 0)
+                    return false;
                 m_frmProfile.Invoke(new MethodInvoker(Proxy));
-                if (m_Disconnecting)
-                    return false;
-                // Proxy() reads only a method reply that waits alone; read one that came with more.
-                if (!m_ProxyAccepted)
-                {
-                    if (!Receive(reply, 0, 2))
-                        return false;
-                    if (reply[1] != 0)
-                        return ProxyFailed(name + "The proxy accepts no method offered (0x" + reply[1].ToString("X") + ").");
-                }
-                if (!Receive(reply, 0, 4))
-                    return false;
-                if (reply[1] != 0)
-                    return ProxyFailed(name + "Proxy connection failed! The proxy refused the connection (0x" + reply[1].ToString("X") + ").");
-                // The bound address: IPv4, a name, or IPv6, then the port.
-                byte[] bound = new byte[reply[3] == 4 ? 18 : reply[3] == 3 ? ReceiveByte() + 2 : 6];
-                if (!Receive(bound, 0, bound.Length))
-                    return false;
             }
-            else
-            {
-                if (!Receive(reply, 0, 8))
-                    return false;
-                if (reply[1] != 0x5A)
-                    return ProxyFailed(name + "Proxy connection failed! The proxy refused the connection (0x" + reply[1].ToString("X") + ").");
-            }
-            m_ProxyVersion = 0;
-            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, name + "Connected through the proxy."));
+            if (m_ProxyVersion == 0)
+                return true;
+            byte[] reply = new byte[8];
+            if (!Receive(reply, 0, 8))
+                return false;
+            if (reply[1] != 0x5A)
+                return ProxyFailed("[PROXY] [SOCKS4] Proxy connection failed! The proxy refused the connection (0x" + reply[1].ToString("X") + ").");
+            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "[PROXY] [SOCKS4] Connected through the proxy."));
             m_frmProfile.Invoke(new MethodInvoker(Socket_ConnectedComplete));
             return true;
-        }
-
-        private int ReceiveByte()
-        {
-            byte[] value = new byte[1];
-            return Receive(value, 0, 1) ? value[0] : 0;
         }
 
         private bool ProxyFailed(string reason)

@@ -30,6 +30,7 @@ namespace Telsalia.Protocol
         internal bool m_SocketConnected;
         internal bool m_Connected;
         internal bool m_Disconnecting;
+        internal bool m_ProxyMethodAccepted;
         /// <summary>
         /// Essential method that must be overridden for PacketThread to parse packets
         /// <example>
@@ -84,6 +85,7 @@ namespace Telsalia.Protocol
                             m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Try, "[PROXY] [SOCKS5] Sending method and request.."));
                             // SOCKS5 returns right away without calling Socket_ConnectedComplete;
                             // Proxy() calls it once the proxy reports success.
+                            m_ProxyMethodAccepted = false;
                             SendSOCKS5Header();
                         } return;
 
@@ -91,10 +93,11 @@ namespace Telsalia.Protocol
                     case 1:
                         {
                             m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Try, "[PROXY] [SOCKS4] Sending method and request.."));
-                            // SOCKS4 uses break, so it goes on to Socket_ConnectedComplete at once
-                            // without waiting for any proxy reply.
+                            // SOCKS4 returns as well; the derived class reads the proxy's reply
+                            // and calls Socket_ConnectedComplete once the proxy grants the
+                            // connection.
                             SendSOCKS4Header();
-                        } break;
+                        } return;
 
                     // Fail
                     default:
@@ -128,15 +131,14 @@ namespace Telsalia.Protocol
             {
                 try
                 {
-                    // A host name is resolved by opening a real TCP connection to port 6112 and
-                    // taking the IP from the remote end point. That client is never closed here.
-                    TcpClient t = new TcpClient(serverName, 6112);
-                    serverIP = IPAddress.Parse(t.Client.RemoteEndPoint.ToString().Split(':')[0]);
+                    // A host name is resolved to its first IPv4 address.
+                    serverIP = Array.Find(Dns.GetHostAddresses(serverName), a => a.AddressFamily == AddressFamily.InterNetwork) ?? throw new SocketException((int)SocketError.HostNotFound);
                 }
                 catch (SocketException)
                 {
                     m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[PROXY] [SOCKS4] Proxy connection failed! Unable to resolve \"" + serverName + "\" to an IP address."));
-                    // On failure nothing is sent and the socket is not disconnected.
+                    // On failure nothing is sent and the connection is given up.
+                    Socket_Disconnect();
                     return;
                 }
             }
@@ -178,12 +180,12 @@ namespace Telsalia.Protocol
             {
                 try
                 {
-                    TcpClient t = new TcpClient(serverName, 6112);
-                    serverIP = IPAddress.Parse(t.Client.RemoteEndPoint.ToString().Split(':')[0]);
+                    serverIP = Array.Find(Dns.GetHostAddresses(serverName), a => a.AddressFamily == AddressFamily.InterNetwork) ?? throw new SocketException((int)SocketError.HostNotFound);
                 }
                 catch (SocketException)
                 {
                     m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[PROXY] [SOCKS5] Proxy connection failed! Unable to resolve \"" + serverName + "\" to an IP address."));
+                    Socket_Disconnect();
                     return;
                 }
             }
@@ -216,9 +218,9 @@ namespace Telsalia.Protocol
             }
             catch (Exception e)
             {
-                // Reconnect is chosen by matching the exception message text, so a differently
-                // worded message for the same reset falls through to the plain log below.
-                if (e.Message == "An existing connection was forcibly closed by the remote host")
+                // Reconnect is chosen when the remote end reset the connection; any other failure
+                // falls through to the plain log below.
+                if (e is SocketException && ((SocketException)e).SocketErrorCode == SocketError.ConnectionReset)
                 {
                     // After two reconnect attempts from this path the counter resets to zero and
                     // the bot disconnects instead of trying again.
@@ -299,22 +301,23 @@ namespace Telsalia.Protocol
         /// </summary>
         protected void Proxy()
         {
-            // Sized from Available before any read; when exactly two bytes are waiting, the Peek
-            // below reads only the first byte and leaves it queued for the full Receive.
-            byte[] response = new byte[m_Socket.Available];
+            // The method reply (version, method) comes first and then the connect reply (version,
+            // status, reserved, address type 1, the IPv4 address and the port), ten bytes.
+            byte[] response = new byte[m_ProxyMethodAccepted ? 10 : 2];
             // Fewer than two bytes waiting means nothing is consumed and this method returns; the
             // reply stays queued for a later call.
             if (m_Socket.Available >= 2)
             {
-                // Check if the SOCKS protocol ver. is 5
-                if (m_Socket.Available == 2)
+                // Check if the SOCKS protocol ver. is 5, once the whole reply waits; what follows
+                // it stays queued.
+                if (m_Socket.Available >= response.Length)
                 {
                     // Peeking leaves the version byte in the buffer, so the Receive below still
-                    // gets both bytes in order.
+                    // gets the whole reply in order.
                     m_Socket.Receive(response, 0, 1, SocketFlags.Peek);
                     if (response[0] == 5)
                     {
-                        m_Socket.Receive(response, 0, m_Socket.Available, SocketFlags.None);
+                        m_Socket.Receive(response, 0, response.Length, SocketFlags.None);
 
                         // Only write to the richTextBox if show packets is on
                         if (Program.MainForm.ShowPackets)
@@ -323,14 +326,23 @@ namespace Telsalia.Protocol
                         DataReader packet = new DataReader(response);
                         packet.ReadByte(); // Trash Version
 
-                        // The second byte is read as a status: 0x00 finishes the connection
+                        // In the method reply the second byte is the method, and 0x00 (no
+                        // authentication, the one offered) lets the connect reply be read next.
+                        // In the connect reply it is a status: 0x00 finishes the connection
                         // through Socket_ConnectedComplete, and every other value logs and
                         // disconnects.
                         byte status = packet.ReadByte();
+                        if (!m_ProxyMethodAccepted && status == 0x00)
+                        {
+                            m_ProxyMethodAccepted = true;
+                            m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "[PROXY] [SOCKS5] Valid method established."));
+                            Proxy();
+                            return;
+                        }
                         switch (status)
                         {
                             case 0x00:
-                                m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "[PROXY] [SOCKS5] Valid method established; proxy reports connection success."));
+                                m_frmProfile.RichTextBox.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Success, "[PROXY] [SOCKS5] Proxy reports connection success."));
                                 Socket_ConnectedComplete();
                                 break;
 

@@ -79,9 +79,9 @@ namespace Telsalia.Scripting
             string botcode;
             KeyValuePair<string, string[]> kvp;
 
-            // Default name is the file name cut at the first character that appears in the script
-            // extension, so with ".cs" the file "my.bot.cs" gives "my".
-            name = scriptFile.Name.Split(ProgramSettings.Default.ScriptExtension.ToCharArray(), 2)[0];
+            // Default name is the file name cut where the script extension starts, so with ".fbs"
+            // the file "my.bot.fbs" gives "my.bot".
+            name = scriptFile.Name.Split(new string[] { ProgramSettings.Default.ScriptExtension }, 2, StringSplitOptions.None)[0];
 
             int lineptr = 0;
             int valptr = 0;
@@ -151,10 +151,10 @@ namespace Telsalia.Scripting
                 }
             }
 
-            // The name is lowercased, a leading non-letter is dropped and anything outside a-z,
+            // The name is lowercased, leading non-letters are dropped and anything outside a-z,
             // 0-9 and _ is removed, so "My Script!" becomes "myscript"; this key is also the
             // generated class name.
-            scrptName = Regex.Replace(name.ToLower(), "(^[^a-z])|([^a-z0-9_])", "");
+            scrptName = Regex.Replace(name.ToLower(), "(^[^a-z]+)|([^a-z0-9_])", "");
 
             // Keys are the sanitized names, so two files whose names sanitize alike collide here
             // even when their header names differ.
@@ -316,7 +316,7 @@ namespace Telsalia.Scripting
             // Slot order here must match the indexes read by the ScriptInfo constructor; the
             // version is stored as text and parsed back there.
             kvp = new KeyValuePair<string, string[]>(scrptName, new string[] { name, scriptFile.FullName, lang, version.ToString(), auth, descn, notestr });
-            m_scriptinfo.Add(kvp.Key, kvp.Value);
+            m_scriptinfo[kvp.Key] = kvp.Value;
 
             ret = new ScriptInfo(kvp, results, scriptCode);
 
@@ -331,7 +331,7 @@ namespace Telsalia.Scripting
 
         public static void UnloadScript(string scriptName)
         {
-            if (m_Scripts.ContainsKey(scriptName))
+            if (m_Scripts.ContainsKey(scriptName) || m_scriptinfo.ContainsKey(scriptName))
             {
                 m_Scripts.Remove(scriptName);
                 m_scriptinfo.Remove(scriptName);

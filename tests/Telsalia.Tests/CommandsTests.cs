@@ -110,6 +110,10 @@ namespace Telsalia.Tests
             trigger.Requires.Check = XmlCmdCheckType.And;
             CommandControl.Save();
             UserEntryControl.MakeEntry("Bee", XmlEntryType.User, new string[] { "A" }, "test");
+            // A nil entry, and one that matches everyone with a nil "has".
+            UserEntryControl.MakeEntry("all", XmlEntryType.Client, new string[0], "test").Has = null;
+            UserEntryControl.EntryList.Add(null);
+            UserEntryControl.Save();
             Directory.CreateDirectory(Path.Combine(folder, "Scripts"));
             File.WriteAllText(Path.Combine(folder, "Scripts", "greet.fbs"), "// greet\n" +
                 "public static string hello(ScriptEventArgs e) {\n" +
@@ -143,7 +147,7 @@ namespace Telsalia.Tests
                     Say(bee, "!!hello two");
                     Say(bee, "Ace: hello three");
                     Say(bee, "bots, hello four");
-                    Say(bee, "!nosuch; hello five");
+                    Say(bee, "!nosuch;  ; hello five");
                     Say(bee, "?trigger");
                     App.WaitFor(() => bee.RichTextBox.Text.Contains("<Ace> The trigger is !"), "the trigger");
                     foreach (string answer in new string[] { "two", "three", "four", "five" })
@@ -152,6 +156,10 @@ namespace Telsalia.Tests
                     Say(bee, "/join Elsewhere");
                     Say(bee, "/w Ace !hello outside");
                     App.WaitFor(() => bee.RichTextBox.Text.Contains("Ace whispers: Hello outside, you have A"), "the answer outside the channel");
+
+                    // Typed in Bee's window, a piece naming Cid is handed to Cid once.
+                    Telsalia.Profiles.ProfileControl.Global.SetSetting("Interaction", "CommandsCrossProfile", true);
+                    Assert.False(CommandProcessor.ProcessCommand(new CommandSource(CommandSourcePlace.InBot, bee.Channel.You, bee.Profile), "/cid"));
                 }
                 finally
                 {

@@ -127,6 +127,13 @@ namespace Telsalia.Tests
                     p.PacketThread.AddQueue("/join Hall");
                 room.Clear();
             }
+
+            // A role-playing client sees "character*account" names, shown by the perspective's
+            // template; the shown name is kept as it is.
+            frmProfile ida = Open("Ida", "Server=127.0.0.1\nHomeChannel=Hall\nProduct=D2DV\n");
+            App.WaitFor(() => ida.Channel.Users.Count == 4, "Ida in the hall");
+            Assert.Equal("*Kim", ida.Channel.GetUserByRealName("*Kim").Username);
+            Assert.Equal("*Kim", ((ListView)ida.Controls.Find("lvChannel", true)[0]).Items["*Kim"].Text);
         }
 
         [Fact]

@@ -102,6 +102,8 @@ namespace Telsalia.Tests
                     App.Field<ComboBox>(config, "cboStyleType").SelectedItem = FCSStyle.Hidden;
                     styles.SelectedItem = FCSObjects.Chatroom_Talk_UserName;
                     App.Field<ColorComboBox>(config, "cboColor").SelectedColor = Color.Lime;
+                    styles.SelectedItem = FCSObjects.Chatroom_Talk_NormalText;
+                    App.Field<ColorComboBox>(config, "cboColor").SelectedColor = Color.Gray;
                     App.Field<Button>(config, "btnSave").PerformClick();
                 }
             }
@@ -110,6 +112,7 @@ namespace Telsalia.Tests
             Assert.Equal(1, saved.GetSetting("Interface", "OrderChannel").ToInteger(0));
             Assert.Equal(FCSStyle.Hidden, saved.GetSetting("FontColorStyle", "Chatroom_Talk_EmotedName").ToFCSSetting(null).StyleType);
             Assert.Equal(Color.Lime, saved.GetSetting("FontColorStyle", "Chatroom_Talk_UserName").ToFCSSetting(null).ColorFore);
+            Assert.Equal(Color.Gray, saved.GetSetting("FontColorStyle", "Chatroom_Talk_NormalText").ToFCSSetting(null).ColorFore);
             Assert.Null(FCSControl.GetTextNode(FCSObjects.Chatroom_Talk_EmotedName, "x"));
         }
 

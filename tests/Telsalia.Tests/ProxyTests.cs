@@ -35,14 +35,14 @@ namespace Telsalia.Tests
     public class ProxyTests : WithMainWindow, IClassFixture<ProxyFixture>
     {
         [Theory]
-        [InlineData(0, "Kim")]
-        [InlineData(1, "Lee")]
-        public void ProfileLogsOnAndChatsThroughTheProxy(int protocol, string name)
+        [InlineData(0, "Kim", "[PROXY] [SOCKS5] Proxy reports connection success.")]
+        [InlineData(1, "Lee", "[PROXY] [SOCKS4] Connected through the proxy.")]
+        public void ProfileLogsOnAndChatsThroughTheProxy(int protocol, string name, string connected)
         {
             frmProfile other = ConnectionTests.Open(m_Main, "Mo" + name, "Server=127.0.0.1\nHomeChannel=" + name + "\n");
             frmProfile proxied = ConnectionTests.Open(m_Main, name, "Server=127.0.0.1\nHomeChannel=" + name + "\n[AdvConn]\nProxyUse=1\nProxyProtocol=" + protocol + "\nProxyServer=127.0.0.1\nProxyPort=11080\n");
             App.WaitFor(() => other.Channel.Users.Count == 2 && proxied.Channel.Users.Count == 2, "both in the channel");
-            Assert.Contains("Connected through the proxy.", proxied.RichTextBox.Text);
+            Assert.Contains(connected, proxied.RichTextBox.Text);
             proxied.PacketThread.AddQueue("hi through the proxy");
             App.WaitFor(() => other.RichTextBox.Text.Contains("<" + name + "> hi through the proxy"), "talk");
         }
@@ -54,6 +54,9 @@ namespace Telsalia.Tests
         {
             frmProfile proxied = ConnectionTests.Open(m_Main, name, "Server=127.0.0.3\n[AdvConn]\nProxyUse=1\nProxyProtocol=" + protocol + "\nProxyServer=127.0.0.1\nProxyPort=11080\n");
             App.WaitFor(() => proxied.RichTextBox.Text.Contains("Proxy connection failed!"), "the failure");
+            // A server name that does not resolve gives the connection up.
+            frmProfile unresolved = ConnectionTests.Open(m_Main, name + "2", "Server=nosuchhost.invalid\n[AdvConn]\nProxyUse=1\nProxyProtocol=" + protocol + "\nProxyServer=127.0.0.1\nProxyPort=11080\n");
+            App.WaitFor(() => unresolved.RichTextBox.Text.Contains("Unable to resolve") && unresolved.Text == name + "2 - Offline", "the connection given up");
         }
     }
 }

@@ -42,6 +42,7 @@ namespace Telsalia.Tests
             File.WriteAllText(Path.Combine(folder, "Scripts", "greet.fbs"), "// Greeter\n// C#\n// v1.5\n// Sam Roe\n" +
                 "public static void onload(ScriptEventArgs e) { System.IO.File.WriteAllText(\"loaded.txt\", " +
                 "Common.FormatListAsString(new List<string> { \"a\", \"b\", \"c\" }) + \" \" + Common.Trigger); }\n");
+            File.WriteAllText(Path.Combine(folder, "Scripts", "sample.fbs"), "public static int f(ScriptEventArgs e) { return 1; }\n");
             File.WriteAllText(Path.Combine(folder, "Scripts", "broken.fbs"), "// Broken\npublic static int f(ScriptEventArgs e) { return nothing; }\n");
 
             ProcessStartInfo start = new ProcessStartInfo("mono", "Telsalia.exe") { WorkingDirectory = folder, UseShellExecute = false };
@@ -63,6 +64,8 @@ namespace Telsalia.Tests
             Assert.Contains("Greeter compiled successfully.", log);
             Assert.Contains("Version: 1.5", log);
             Assert.Contains("Broken failed to compile.", log);
+            // With no header, the file's name less its extension names the script.
+            Assert.Contains("sample compiled successfully.", log);
             Assert.Contains("Error CS0103", log);
         }
 

@@ -164,12 +164,12 @@ namespace Telsalia.Interface.Conversations
 			if (setting.FontFamily != null)
 			{
 				ff = new FontFamily(setting.FontFamily);
-				f = new Font(ff, Control.DefaultFont.Size);
+				f = new Font(ff, Control.DefaultFont.Size, setting.FontStyle);
 			}
-			// A non-Regular style rebuilds the font from the custom family if one was set, else
-			// from Control.DefaultFont; a custom family keeps the default size either way. A
-			// Regular style with no family leaves f null.
-			if (setting.FontStyle != FontStyle.Regular) f = new Font(f ?? Control.DefaultFont, setting.FontStyle);
+			// A custom family takes the style with the default size; without one, a non-Regular
+			// style builds the font from Control.DefaultFont. A Regular style with no family
+			// leaves f null.
+			if (f == null && setting.FontStyle != FontStyle.Regular) f = new Font(Control.DefaultFont, setting.FontStyle);
 
 			// With no font change the node is built without a font, so display falls back to
 			// whatever the target control already uses.

@@ -472,7 +472,7 @@ namespace Telsalia.Interface.Conversations
         {
             // Searches forward from the caret; forceAdvance skips the current match so Tab moves
             // to the next one.
-            int start = this.Find(m_Search, this.SelectionStart + (forceAdvance ? 1 : 0), this.Text.Length, RichTextBoxFinds.None);
+            int start = this.Find(m_Search, Math.Min(this.SelectionStart + (forceAdvance ? 1 : 0), this.Text.Length), this.Text.Length, RichTextBoxFinds.None);
             if (start == -1)
             {
                 // If the current selection is a prefix of the search, wraps to search from the
@@ -520,7 +520,7 @@ namespace Telsalia.Interface.Conversations
             {
                 if (m_Search.StartsWith(this.SelectedText, StringComparison.CurrentCultureIgnoreCase))
                 {
-                    start = this.Find(m_Search, this.SelectionStart + 1, this.Text.Length, RichTextBoxFinds.Reverse);
+                    start = this.Find(m_Search, Math.Min(this.SelectionStart + 1, this.Text.Length), this.Text.Length, RichTextBoxFinds.Reverse);
                     if (start == -1)
                     {
                         m_txtSearch.BackColor = Color.Salmon;

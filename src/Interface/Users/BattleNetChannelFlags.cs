@@ -14,6 +14,6 @@ namespace Telsalia.Interface.Users
 		System              = 0x10,
 		ProductSpecific     = 0x20,
 		GloballyAccessible  = 0x1000,
-		NotInChat           = unchecked((int)0x80000001),
+		NotInChat           = unchecked((int)0x80000000),
 	}
 }

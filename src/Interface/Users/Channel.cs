@@ -14,13 +14,14 @@ using Telsalia.Interface.Conversations;
 namespace Telsalia.Interface.Users {
     public class Channel {
         void InitSpamLogGCTimer() {
-            // Runs every second on a thread-pool thread, not the UI thread. Each infraction older
-            // than 200 seconds is dropped along with every map entry that points to it. Younger
-            // ones have their score cut to 80% per tick, so a score of 6 falls to 4.8 after one
-            // second.
+            // Runs every second on a thread-pool thread, not the UI thread, so it holds the same
+            // lock as CheckChatSpam while it edits the logs. Each infraction older than 200
+            // seconds is dropped along with every map entry that points to it. Younger ones have
+            // their score cut to 80% per tick, so a score of 6 falls to 4.8 after one second.
             m_SpamLogGCTimer = new System.Threading.Timer(new TimerCallback((stateInfo) => {
                 var curTime = DateTime.Now;
                 int infractAt = 0;
+                lock (m_SpamLogInfracts)
                 for (int i = 0; i < m_SpamLogInfracts.Count; i++) {
                     infractAt = m_SpamLogInfracts[i];
                     if (m_SpamLogInfractTimes.ContainsKey(infractAt)) {
@@ -92,6 +93,7 @@ namespace Telsalia.Interface.Users {
         bool CheckChatSpam(string username, string text) {
             // Any exception, such as a number missing from one of the maps, counts as no spam, so
             // the message is still shown.
+            lock (m_SpamLogInfracts)
             try {
 
                 var curTime = DateTime.Now;
@@ -565,11 +567,10 @@ namespace Telsalia.Interface.Users {
                 @namespace = user.Username.Split('@')[1];
             }
 
-            // This overwrites the user's Username with the part after '*'. The part before '*'
-            // becomes the character handle.
-            if (user.Username.Contains("*")) {
-                charHandle = user.Username.Split('*')[0];
-                user.Username = user.Username.Split('*')[1];
+            // The raw name is "character*account" for some clients; the part before '*' becomes
+            // the character handle, and the shown name stays as the perspective made it.
+            if (user.RealUsername.Contains("*")) {
+                charHandle = user.RealUsername.Split('*')[0];
             }
 
             // For these two client codes, the realm character name takes the place of the handle

@@ -1047,7 +1047,7 @@ namespace Telsalia.Interface.Users {
                 which = 1;
             }
             else {
-                which = 8;
+                which = 0;
             }
 
             // After subtracting the prefix, the value is always below 32, since each branch

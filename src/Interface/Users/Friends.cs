@@ -144,7 +144,8 @@ namespace Telsalia.Interface.Users
                 m_Users[position].LocationName = locationName;
 
                 m_frmProfile.Invoke(new FriendsDelegate(
-                    delegate() { m_lv.Items[position] = GetListViewItem(m_Users[position]); }
+                    delegate() { m_lv.Items[position] = GetListViewItem(m_Users[position]);
+                        UpdateHeader(); }
                 ));
             }
         }
