@@ -358,9 +358,9 @@ namespace Telsalia.Interaction
 			// An entry whose "has" or flags element is missing or nil adds no flags.
 			foreach (XmlEntry _entry in collected)
 				if (_entry.Has != null && _entry.Has.Flags != null)
-				foreach (string flag in _entry.Has.Flags)
-					if (!cumulative.Has.Flags.Contains(flag))
-						cumulative.Has.Flags.Add(flag);
+					foreach (string flag in _entry.Has.Flags)
+						if (!cumulative.Has.Flags.Contains(flag))
+							cumulative.Has.Flags.Add(flag);
 
 			cumulative.Members = new List<string>();
 			cumulative.Notes = new List<string>();
