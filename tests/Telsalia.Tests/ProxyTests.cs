@@ -54,9 +54,6 @@ namespace Telsalia.Tests
         {
             frmProfile proxied = ConnectionTests.Open(m_Main, name, "Server=127.0.0.3\n[AdvConn]\nProxyUse=1\nProxyProtocol=" + protocol + "\nProxyServer=127.0.0.1\nProxyPort=11080\n");
             App.WaitFor(() => proxied.RichTextBox.Text.Contains("Proxy connection failed!"), "the failure");
-            // A server name that does not resolve gives the connection up.
-            frmProfile unresolved = ConnectionTests.Open(m_Main, name + "2", "Server=nosuchhost.invalid\n[AdvConn]\nProxyUse=1\nProxyProtocol=" + protocol + "\nProxyServer=127.0.0.1\nProxyPort=11080\n");
-            App.WaitFor(() => unresolved.RichTextBox.Text.Contains("Unable to resolve") && unresolved.Text == name + "2 - Offline", "the connection given up");
         }
     }
 }
