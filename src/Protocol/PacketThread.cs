@@ -117,12 +117,12 @@ namespace Telsalia.Protocol
         private void SendSOCKS4Header()
         {
             DataBuffer buffer = new DataBuffer();
-            buffer.InsertByte((byte)0x04); // Version 4
-            buffer.InsertByte((byte)0x01); // Connect
+            buffer.InsertByte(0x04); // Version 4
+            buffer.InsertByte(0x01); // Connect
             // 0x17E0 is 6112, the same port used by the lookup below, sent high byte first as
             // SOCKS expects.
-            buffer.InsertByte((byte)0x17); // Battle.net port (high bits)
-            buffer.InsertByte((byte)0xE0); // Battle.net port (low  bits)
+            buffer.InsertByte(0x17); // Battle.net port (high bits)
+            buffer.InsertByte(0xE0); // Battle.net port (low  bits)
 
             // Determine requested IP of server, or grab it from the name provided
             string serverName = m_frmProfile.Profile.GetSetting("Connection", "Server").ToString("");
@@ -159,21 +159,21 @@ namespace Telsalia.Protocol
         private void SendSOCKS5Header()
         {
             DataBuffer buffer = new DataBuffer();
-            buffer.InsertByte((byte)0x05); // Version 5
+            buffer.InsertByte(0x05); // Version 5
             // The greeting offers one method, 0x00, meaning no authentication.
-            buffer.InsertByte((byte)0x01); // 1 supported authentication system
-            buffer.InsertByte((byte)0x00); // Send plain request for authentication
+            buffer.InsertByte(0x01); // 1 supported authentication system
+            buffer.InsertByte(0x00); // Send plain request for authentication
 
             // Send the beginning header for SOCKS5
             SendProxyPacket(buffer.GetData());
 
             // Make a new buffer for the connection header
             buffer = new DataBuffer();
-            buffer.InsertByte((byte)0x05); // Version 5
-            buffer.InsertByte((byte)0x01); // Connect
-            buffer.InsertByte((byte)0x00); // Reserved
+            buffer.InsertByte(0x05); // Version 5
+            buffer.InsertByte(0x01); // Connect
+            buffer.InsertByte(0x00); // Reserved
             // Address type 1 means IPv4, so the four address bytes of serverIP must follow.
-            buffer.InsertByte((byte)0x01); // Request made is alone an IP
+            buffer.InsertByte(0x01); // Request made is alone an IP
             string serverName = m_frmProfile.Profile.GetSetting("Connection", "Server").ToString("");
             IPAddress serverIP;
             if (!IPAddress.TryParse(serverName, out serverIP))
@@ -191,8 +191,8 @@ namespace Telsalia.Protocol
             }
             buffer.InsertByteArray(serverIP.GetAddressBytes()); // Send IP
             // The port comes after the address in SOCKS5, the reverse of the SOCKS4 layout above.
-            buffer.InsertByte((byte)0x17); // Battle.net port (high bits)
-            buffer.InsertByte((byte)0xE0); // Battle.net port (low bits)
+            buffer.InsertByte(0x17); // Battle.net port (high bits)
+            buffer.InsertByte(0xE0); // Battle.net port (low bits)
 
             // Send the header
             SendProxyPacket(buffer.GetData());

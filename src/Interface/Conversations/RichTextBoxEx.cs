@@ -361,12 +361,12 @@ namespace Telsalia.Interface.Conversations
 
         protected override bool ProcessCmdKey(ref Message m, Keys keyData)
         {
-            // This key combination, including Shift, searches backwards while a search is active.
-            if (keyData == (Keys.LButton | Keys.Back | Keys.Shift))
+            // Shift+Tab searches backwards while a search is active.
+            if (keyData == (Keys.Tab | Keys.Shift))
             {
                 if (this.m_Search != null)
                 {
-                    this.Search_Previous();
+                    this.SearchPrevious();
                     return true;
                 }
             }
@@ -455,7 +455,7 @@ namespace Telsalia.Interface.Conversations
                 this.SelectionLength = 0;
                 return;
             }
-            else if (m_Search.StartsWith(newSearch) == true)
+            else if (m_Search.StartsWith(newSearch))
             {
                 m_txtSearch.Text = newSearch;
                 m_Search = newSearch;
@@ -511,7 +511,7 @@ namespace Telsalia.Interface.Conversations
             }
         }
 
-        private void Search_Previous()
+        private void SearchPrevious()
         {
             // Searches backward from just before the caret; on failure it wraps to the part after
             // it.

@@ -253,7 +253,7 @@ namespace Telsalia.Interface.Users
 
             // Shows the raw status in hex next to its enum name, so values the enum does not name
             // still show up.
-            statusString = "0x" + ((BattleNetFriendStates)user.Status).ToString("X") + " (" + ((BattleNetFriendStates)user.Status).ToString() + ")";
+            statusString = "0x" + user.Status.ToString("X") + " (" + user.Status.ToString() + ")";
 
 
             StringBuilder message = new StringBuilder();
@@ -271,8 +271,8 @@ namespace Telsalia.Interface.Users
                 item.ForeColor = Color.Gray;
             else
                 item.ForeColor = Color.White;
-            // The lowest status bit decides whether the name is shown in bold.
-            if ((byte)((byte)user.Status & 1) == 1)
+            // A mutual friend's name is shown in bold.
+            if ((user.Status & BattleNetFriendStates.Mutual) == BattleNetFriendStates.Mutual)
                 item.Font = new System.Drawing.Font(item.Font, FontStyle.Bold);
 
             item.Name = user.Username;
