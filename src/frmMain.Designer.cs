@@ -539,7 +539,7 @@ namespace Telsalia
             this.Text = "Telsalia - %v by Alex Doe and Sam Roe";
             this.Load += new System.EventHandler(this.frmMain_Load);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmMain_FormClosing);
-            this.ResizeEnd += new System.EventHandler(this.MDIMain_ResizeEnd);
+            this.ResizeEnd += new System.EventHandler(this.frmMain_ResizeEnd);
             this.menu.ResumeLayout(false);
             this.menu.PerformLayout();
             this.mnuNotify.ResumeLayout(false);

@@ -746,7 +746,7 @@ namespace Telsalia
 
         #region SaveMDIParentPosition
 
-        private void MDIMain_ResizeEnd(object sender, EventArgs e)
+        private void frmMain_ResizeEnd(object sender, EventArgs e)
         {
             // Saves only while the window is normal and PositionChoice is 1. Choice 2 restores the
             // saved bounds but never updates them. ResizeEnd also fires after a move.

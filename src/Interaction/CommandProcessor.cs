@@ -181,14 +181,14 @@ namespace Telsalia.Interaction
         /// <summary>
         /// Input typed into the bot itself always passes; others need a cumulative user-list entry.
         /// </summary>
-        private static bool CheckAccess(XmlCommand command, ChannelUser username, CommandSourcePlace sourcePlace)
+        private static bool CheckAccess(XmlCommand command, ChannelUser channelUser, CommandSourcePlace sourcePlace)
         {
             if (sourcePlace == CommandSourcePlace.InBot || sourcePlace == CommandSourcePlace.InBotExternal)
             {
                 return true;
             }
 
-            XmlEntry user = UserEntryControl.GetCumulativeEntry(username);
+            XmlEntry user = UserEntryControl.GetCumulativeEntry(channelUser);
             if (user == null)
                 return false;
 
@@ -281,13 +281,13 @@ namespace Telsalia.Interaction
     /// </summary>
     public class CommandSource
     {
-        private CommandSourcePlace m_Source;
+        private CommandSourcePlace m_Place;
         private ChannelUser m_User;
         private Profile m_Profile;
 
         public CommandSourcePlace Place
         {
-            get { return m_Source; }
+            get { return m_Place; }
         }
 
         public ChannelUser User
@@ -300,9 +300,9 @@ namespace Telsalia.Interaction
             get { return m_Profile; }
         }
 
-        public CommandSource(CommandSourcePlace source, ChannelUser user, Profile profile)
+        public CommandSource(CommandSourcePlace place, ChannelUser user, Profile profile)
         {
-            m_Source = source;
+            m_Place = place;
             m_User = user;
             m_Profile = profile;
         }

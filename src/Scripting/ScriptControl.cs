@@ -17,7 +17,7 @@ namespace Telsalia.Scripting
     public static class ScriptControl
     {
         private static Dictionary<string, Assembly> m_Scripts = new Dictionary<string, Assembly>();
-        private static Dictionary<string, string[]> m_scriptinfo = new Dictionary<string, string[]>();
+        private static Dictionary<string, string[]> m_ScriptInfo = new Dictionary<string, string[]>();
 
         public static int ScriptCount
         {
@@ -28,7 +28,7 @@ namespace Telsalia.Scripting
         {
             List<ScriptInfo> ret = new List<ScriptInfo>();
 
-            foreach (KeyValuePair<string, string[]> info in m_scriptinfo)
+            foreach (KeyValuePair<string, string[]> info in m_ScriptInfo)
             {
                 ret.Add(new ScriptInfo(info));
             }
@@ -61,11 +61,9 @@ namespace Telsalia.Scripting
             CompilerParameters parameters;
             CompilerResults results;
 
-            ScriptInfo ret = null;
-
             string[] scriptCode = File.ReadAllLines(scriptFile.FullName);
             string name;
-            string scrptName = null;
+            string internalName = null;
             string lang = "C#";
             string vers = "v0.0";
             double version = 0.0;
@@ -154,12 +152,12 @@ namespace Telsalia.Scripting
             // The name is lowercased, leading non-letters are dropped and anything outside a-z,
             // 0-9 and _ is removed, so "My Script!" becomes "myscript"; this key is also the
             // generated class name.
-            scrptName = Regex.Replace(name.ToLower(), "(^[^a-z]+)|([^a-z0-9_])", "");
+            internalName = Regex.Replace(name.ToLower(), "(^[^a-z]+)|([^a-z0-9_])", "");
 
             // Keys are the sanitized names, so two files whose names sanitize alike collide here
             // even when their header names differ.
-            if (m_Scripts.ContainsKey(scrptName))
-                throw new Exception("Script by the name \"" + scrptName + "\" already loaded.");
+            if (m_Scripts.ContainsKey(internalName))
+                throw new Exception("Script by the name \"" + internalName + "\" already loaded.");
 
             if (notes.Count > 0)
             {
@@ -184,7 +182,7 @@ namespace Telsalia.Scripting
                               "using Telsalia.Scripting.ScriptSupport;" + "\r\n" +
                               "\r\n" +
                               "namespace Telsalia.Scripting {" + "\r\n" +
-                              "    public class " + scrptName + " {" + "\r\n";
+                              "    public class " + internalName + " {" + "\r\n";
                     botcode = "\r\n" +
                               "    }" + "\r\n" +
                               "}";
@@ -202,7 +200,7 @@ namespace Telsalia.Scripting
                               "import Telsalia.Scripting.ScriptSupport;" + "\r\n" +
                               "\r\n" +
                               "namespace Telsalia.Scripting {" + "\r\n" +
-                              "    public class " + scrptName + " {" + "\r\n";
+                              "    public class " + internalName + " {" + "\r\n";
                     botcode = "\r\n" +
                               "    }" + "\r\n" +
                               "}";
@@ -219,7 +217,7 @@ namespace Telsalia.Scripting
                               "open System.Collections" + "\r\n" +
                               "open System.Collections.Generic" + "\r\n" +
                               "open Telsalia.Scripting.ScriptSupport" + "\r\n" +
-                              "type " + scrptName + " = class" + "\r\n";
+                              "type " + internalName + " = class" + "\r\n";
                     botcode = "    end";
                     break;
 
@@ -246,7 +244,7 @@ namespace Telsalia.Scripting
                               "Imports Telsalia.Scripting.ScriptSupport" + "\r\n" +
                               "\r\n" +
                               "Namespace Telsalia.Scripting" + "\r\n" +
-                              "    Public Class " + scrptName + "\r\n";
+                              "    Public Class " + internalName + "\r\n";
                     botcode = "\r\n" +
                               "    End Class" + "\r\n" +
                               "End Namespace";
@@ -261,7 +259,7 @@ namespace Telsalia.Scripting
                               "using Telsalia.Scripting.ScriptSupport;" + "\r\n" +
                               "\r\n" +
                               "namespace Telsalia.Scripting {" + "\r\n" +
-                              "    public class " + scrptName + " {" + "\r\n";
+                              "    public class " + internalName + " {" + "\r\n";
                     botcode = "\r\n" +
                               "    }" + "\r\n" +
                               "}";
@@ -299,7 +297,7 @@ namespace Telsalia.Scripting
             // so it can be reloaded under the same name and never runs.
             if (results.NativeCompilerReturnValue == 0)
             {
-                m_Scripts.Add(scrptName, results.CompiledAssembly);
+                m_Scripts.Add(internalName, results.CompiledAssembly);
             }
             else
             {
@@ -315,26 +313,24 @@ namespace Telsalia.Scripting
 
             // Slot order here must match the indexes read by the ScriptInfo constructor; the
             // version is stored as text and parsed back there.
-            kvp = new KeyValuePair<string, string[]>(scrptName, new string[] { name, scriptFile.FullName, lang, version.ToString(), auth, descn, notestr });
-            m_scriptinfo[kvp.Key] = kvp.Value;
+            kvp = new KeyValuePair<string, string[]>(internalName, new string[] { name, scriptFile.FullName, lang, version.ToString(), auth, descn, notestr });
+            m_ScriptInfo[kvp.Key] = kvp.Value;
 
-            ret = new ScriptInfo(kvp, results, scriptCode);
-
-            return ret;
+            return new ScriptInfo(kvp, results, scriptCode);
         }
 
         public static void UnloadScripts()
         {
             m_Scripts.Clear();
-            m_scriptinfo.Clear();
+            m_ScriptInfo.Clear();
         }
 
         public static void UnloadScript(string scriptName)
         {
-            if (m_Scripts.ContainsKey(scriptName) || m_scriptinfo.ContainsKey(scriptName))
+            if (m_Scripts.ContainsKey(scriptName) || m_ScriptInfo.ContainsKey(scriptName))
             {
                 m_Scripts.Remove(scriptName);
-                m_scriptinfo.Remove(scriptName);
+                m_ScriptInfo.Remove(scriptName);
             }
         }
 
@@ -355,7 +351,7 @@ namespace Telsalia.Scripting
             if (m_Scripts.ContainsKey(scriptName))
             {
                 // The path is read before UnloadScript removes the info entry that holds it.
-                string path = m_scriptinfo[scriptName][1];
+                string path = m_ScriptInfo[scriptName][1];
 
                 UnloadScript(scriptName);
 

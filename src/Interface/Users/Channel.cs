@@ -27,10 +27,10 @@ namespace Telsalia.Interface.Users {
                     if (m_SpamLogInfractTimes.ContainsKey(infractAt)) {
                         if (curTime.Subtract(m_SpamLogInfractTimes[infractAt]).TotalSeconds > 200) {
                             m_SpamLogInfractTimes.Remove(infractAt);
-                            if (m_SpamLogInfractAmos.ContainsKey(infractAt))
-                                m_SpamLogInfractAmos.Remove(infractAt);
-                            if (m_SpamLogInfractends.ContainsKey(infractAt))
-                                m_SpamLogInfractends.Remove(infractAt);
+                            if (m_SpamLogInfractCounts.ContainsKey(infractAt))
+                                m_SpamLogInfractCounts.Remove(infractAt);
+                            if (m_SpamLogInfractScores.ContainsKey(infractAt))
+                                m_SpamLogInfractScores.Remove(infractAt);
                             if (m_SpamLogRepetition.ContainsValue(infractAt)) {
                                 // Keys and Values of one Dictionary enumerate in the same order,
                                 // so stepping both together pairs each key with its own value.
@@ -67,8 +67,8 @@ namespace Telsalia.Interface.Users {
                             i--;
                         }
                         else {
-                            if (m_SpamLogInfractends.ContainsKey(infractAt))
-                                m_SpamLogInfractends[infractAt] *= 0.8;
+                            if (m_SpamLogInfractScores.ContainsKey(infractAt))
+                                m_SpamLogInfractScores[infractAt] *= 0.8;
                         }
                     }
                 }
@@ -106,25 +106,25 @@ namespace Telsalia.Interface.Users {
 
                     var lastInfractTime = m_SpamLogInfractTimes[infracted];
                     var diff = curTime.Subtract(lastInfractTime);
-                    var amo = m_SpamLogInfractAmos[infracted];
-                    var infractend = m_SpamLogInfractends[infracted];
+                    var count = m_SpamLogInfractCounts[infracted];
+                    var score = m_SpamLogInfractScores[infracted];
                     // Seconds since the last hit, divided by the hit count. A quick repeat with
                     // few prior hits gives a small divisor and therefore a large increase.
-                    var diffend = diff.TotalSeconds / amo;
+                    var interval = diff.TotalSeconds / count;
 
                     if (m_SpamLogRepetition.ContainsKey(text) && m_SpamLogRepetition[text] == infracted) {
-                        // Repeated text adds length/100 divided by diffend. A 200-character text
-                        // repeated 2 seconds later with amo 1 adds (200/100)/2 = 1.
-                        infractend += (text.Length / 100.0) / (diffend);
+                        // Repeated text adds length/100 divided by interval. A 200-character text
+                        // repeated 2 seconds later with count 1 adds (200/100)/2 = 1.
+                        score += (text.Length / 100.0) / (interval);
                         m_SpamLogInfractTimes[infracted] = curTime;
-                        m_SpamLogInfractAmos[infracted] += 1;
-                        m_SpamLogInfractends[infracted] = infractend;
-                        // amo is logged as it was before this hit was counted.
-                        Console.WriteLine("infraction data:  rep [ #" + infracted + "  txt \"" + text + "\"  diff " + diff + "  amo " + amo + "  diffend " + diffend + "  infractend " + infractend + " ]");
+                        m_SpamLogInfractCounts[infracted] += 1;
+                        m_SpamLogInfractScores[infracted] = score;
+                        // The count is logged as it was before this hit.
+                        Console.WriteLine("infraction data:  rep [ #" + infracted + "  txt \"" + text + "\"  diff " + diff + "  amo " + count + "  diffend " + interval + "  infractend " + score + " ]");
                         updated = true;
                         // A score above 6 marks the message as spam. The timer's decay brings it
                         // back under 6 over time.
-                        if (infractend > 6) infracts = true;
+                        if (score > 6) infracts = true;
                         // The repeated text is from a user not yet tracked, so the user gets their
                         // own record starting at 1.
                         if (!m_SpamLogUser.ContainsKey(username)) {
@@ -132,21 +132,21 @@ namespace Telsalia.Interface.Users {
                             m_SpamLogInfracts.Add(newInfractNo);
                             m_SpamLogUser.Add(username, newInfractNo); //new infraction up by user (splitting highly offensive repeated words into charunit values)
                             m_SpamLogInfractTimes.Add(newInfractNo, curTime);
-                            m_SpamLogInfractAmos.Add(newInfractNo, 1);
-                            m_SpamLogInfractends.Add(newInfractNo, 1);
+                            m_SpamLogInfractCounts.Add(newInfractNo, 1);
+                            m_SpamLogInfractScores.Add(newInfractNo, 1);
                             Console.WriteLine("infraction data:  newusr [ #" + newInfractNo + "  usr \"" + username + "\"  diff 1  amo 1  diffend 1  infractend 1 ]");
                         }
                     }
                     if (m_SpamLogUser.ContainsKey(username) && m_SpamLogUser[username] == infracted) {
-                        // Every message from a tracked user adds 1/diffend. A second message 0.5
+                        // Every message from a tracked user adds 1/interval. A second message 0.5
                         // seconds after a single earlier one adds 1/0.5 = 2.
-                        infractend += 1 / (diffend);
+                        score += 1 / (interval);
                         m_SpamLogInfractTimes[infracted] = curTime;
-                        m_SpamLogInfractAmos[infracted] += 1;
-                        m_SpamLogInfractends[infracted] = infractend;
-                        Console.WriteLine("infraction data:  usr [ #" + infracted + "  usr \"" + username + "\"  diff " + diff + "  amo " + amo + "  diffend " + diffend + "  infractend " + infractend + " ]");
+                        m_SpamLogInfractCounts[infracted] += 1;
+                        m_SpamLogInfractScores[infracted] = score;
+                        Console.WriteLine("infraction data:  usr [ #" + infracted + "  usr \"" + username + "\"  diff " + diff + "  amo " + count + "  diffend " + interval + "  infractend " + score + " ]");
                         updated = true;
-                        if (infractend > 6) infracts = true;
+                        if (score > 6) infracts = true;
                         // A tracked user sent new text, so that text starts its own record with
                         // score length/100.
                         if (!m_SpamLogRepetition.ContainsKey(text)) {
@@ -154,8 +154,8 @@ namespace Telsalia.Interface.Users {
                             m_SpamLogInfracts.Add(newInfractNo);
                             m_SpamLogRepetition.Add(text, newInfractNo); //new infraction up by spam
                             m_SpamLogInfractTimes.Add(newInfractNo, curTime);
-                            m_SpamLogInfractAmos.Add(newInfractNo, 1);
-                            m_SpamLogInfractends.Add(newInfractNo, text.Length / 100.0);
+                            m_SpamLogInfractCounts.Add(newInfractNo, 1);
+                            m_SpamLogInfractScores.Add(newInfractNo, text.Length / 100.0);
                             Console.WriteLine("infraction data:  newrep [ #" + newInfractNo + "  txt \"" + text + "\"  diff 1  amo 1  diffend 1  infractend " + (text.Length / 100.0) + " ]");
                         }
                     }
@@ -167,15 +167,15 @@ namespace Telsalia.Interface.Users {
                     m_SpamLogInfracts.Add(newInfractNo);
                     m_SpamLogRepetition.Add(text, newInfractNo); //new infraction up by spam
                     m_SpamLogInfractTimes.Add(newInfractNo, curTime);
-                    m_SpamLogInfractAmos.Add(newInfractNo, 1);
-                    m_SpamLogInfractends.Add(newInfractNo, text.Length / 100.0);
+                    m_SpamLogInfractCounts.Add(newInfractNo, 1);
+                    m_SpamLogInfractScores.Add(newInfractNo, text.Length / 100.0);
                     Console.WriteLine("infraction data:  newrep [ #" + newInfractNo + "  txt \"" + text + "\"  diff 1  amo 1  diffend 1  infractend " + (text.Length / 100.0) + " ]");
                     newInfractNo = GetNextInfractNo();
                     m_SpamLogInfracts.Add(newInfractNo);
                     m_SpamLogUser.Add(username, newInfractNo); //new infraction up by user (splitting highly offensive repeated words into charunit values)
                     m_SpamLogInfractTimes.Add(newInfractNo, curTime);
-                    m_SpamLogInfractAmos.Add(newInfractNo, 1);
-                    m_SpamLogInfractends.Add(newInfractNo, 1);
+                    m_SpamLogInfractCounts.Add(newInfractNo, 1);
+                    m_SpamLogInfractScores.Add(newInfractNo, 1);
                     Console.WriteLine("infraction data:  newusr [ #" + newInfractNo + "  usr \"" + username + "\"  diff 1  amo 1  diffend 1  infractend 1 ]");
                 }
                 return infracts;
@@ -292,8 +292,8 @@ namespace Telsalia.Interface.Users {
             else
                 stats = null;
             FlagsUpdate(user, username, stats, ping, flags);
-            // Bit 0x02 of the user flags is reported here as having ops.
-            if ((flags & 0x02) == 0x02) {
+            // The channel operator flag is reported here as having ops.
+            if (((BattleNetUserFlags)flags & BattleNetUserFlags.ChannelOperator) == BattleNetUserFlags.ChannelOperator) {
                 // Compared against the raw name, because that is the form the connection uses for
                 // this client.
                 if (username == m_frmProfile.PacketThread.UniqueUsername) {
@@ -354,9 +354,8 @@ namespace Telsalia.Interface.Users {
         /// </summary>
         public List<ChannelUser> Users {
             get {
-                List<ChannelUser> ret = m_Users;
-                ret.TrimExcess();
-                return ret;
+                m_Users.TrimExcess();
+                return m_Users;
             }
         }
 
@@ -406,10 +405,10 @@ namespace Telsalia.Interface.Users {
         Dictionary<int, DateTime> m_SpamLogInfractTimes = new Dictionary<int, DateTime>();
 
         /// <param name="infractAt">The count of the number of times a correlate is listed dependent on the infraction number</param>
-        Dictionary<int, int> m_SpamLogInfractAmos = new Dictionary<int, int>();
+        Dictionary<int, int> m_SpamLogInfractCounts = new Dictionary<int, int>();
 
         /// <param name="infractAt">A coeffecient of emphasis calculated from the number of users of the same correlate in close proximity of time dependent on the infraction number</param>
-        Dictionary<int, double> m_SpamLogInfractends = new Dictionary<int, double>();
+        Dictionary<int, double> m_SpamLogInfractScores = new Dictionary<int, double>();
         System.Threading.Timer m_SpamLogGCTimer;
 
         public Channel(frmProfile main, ListView listview, Label label) {

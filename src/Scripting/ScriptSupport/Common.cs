@@ -66,9 +66,9 @@ namespace Telsalia.Scripting.ScriptSupport
             return GetUserEntry(frmProfile.GetForm(profile).Channel.GetUser(username));
         }
 
-        public static XmlEntry GetUserEntry(ChannelUser name)
+        public static XmlEntry GetUserEntry(ChannelUser user)
         {
-            return UserEntryControl.GetCumulativeEntry(name);
+            return UserEntryControl.GetCumulativeEntry(user);
         }
     }
 }
