@@ -3,7 +3,6 @@ namespace Telsalia {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using System.Xml.XPath;
     using Interaction;
 
     public class frmEditViewer : Form {
@@ -51,7 +50,7 @@ namespace Telsalia {
             this.grpEditsList.Margin = new Padding(4);
             this.grpEditsList.Name = "grpEditsList";
             this.grpEditsList.Padding = new Padding(4);
-            this.grpEditsList.Size = new Size(0x1b4, 0xec);
+            this.grpEditsList.Size = new Size(436, 236);
             this.grpEditsList.TabIndex = 5;
             this.grpEditsList.TabStop = false;
             this.grpEditsList.Text = "Edits List";
@@ -62,10 +61,10 @@ namespace Telsalia {
             this.lvEdits.FullRowSelect = true;
             this.lvEdits.HeaderStyle = ColumnHeaderStyle.None;
             this.lvEdits.HideSelection = false;
-            this.lvEdits.Location = new Point(8, 0x17);
+            this.lvEdits.Location = new Point(8, 23);
             this.lvEdits.Margin = new Padding(4);
             this.lvEdits.Name = "lvEdits";
-            this.lvEdits.Size = new Size(0x1a3, 0xcc);
+            this.lvEdits.Size = new Size(419, 204);
             this.lvEdits.TabIndex = 0;
             this.lvEdits.UseCompatibleStateImageBehavior = false;
             this.lvEdits.View = View.Details;
@@ -75,10 +74,10 @@ namespace Telsalia {
             this.columnEditBy.Width = 200;
             this.btnDone.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnDone.DialogResult = DialogResult.Cancel;
-            this.btnDone.Location = new Point(0x1c9, 13);
+            this.btnDone.Location = new Point(457, 13);
             this.btnDone.Margin = new Padding(4);
             this.btnDone.Name = "btnDone";
-            this.btnDone.Size = new Size(0x95, 0x1c);
+            this.btnDone.Size = new Size(149, 28);
             this.btnDone.TabIndex = 6;
             this.btnDone.Text = "Done";
             this.btnDone.UseVisualStyleBackColor = true;
@@ -86,7 +85,7 @@ namespace Telsalia {
             base.AcceptButton = this.btnDone;
             base.AutoScaleDimensions = new SizeF(8f, 16f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x26b, 0x106);
+            base.ClientSize = new Size(619, 262);
             base.Controls.Add(this.grpEditsList);
             base.Controls.Add(this.btnDone);
             base.FormBorderStyle = FormBorderStyle.FixedToolWindow;
@@ -106,12 +105,12 @@ namespace Telsalia {
         /// Edits yields them. Created is used without a null check, so it must be set.
         /// </summary>
         private void LoadEditsList() {
-            XmlEntryEdit edit = this.m_Entry.Created;
+            XmlEntryEdit created = this.m_Entry.Created;
             // Date and time use the current culture's short formats, joined by two spaces.
-            ListViewItem item = this.lvEdits.Items.Add(new ListViewItem(new string[] { edit.Time.ToShortDateString() + "  " + edit.Time.ToShortTimeString(), edit.By + " (created)" }));
+            ListViewItem item = this.lvEdits.Items.Add(new ListViewItem(new string[] { created.Time.ToShortDateString() + "  " + created.Time.ToShortTimeString(), created.By + " (created)" }));
             item.ForeColor = Color.Gold;
-            foreach (XmlEntryEdit edit2 in this.m_Entry.Edits) {
-                this.lvEdits.Items.Add(new ListViewItem(new string[] { edit2.Time.ToShortDateString() + "  " + edit2.Time.ToShortTimeString(), edit2.By }));
+            foreach (XmlEntryEdit edit in this.m_Entry.Edits) {
+                this.lvEdits.Items.Add(new ListViewItem(new string[] { edit.Time.ToShortDateString() + "  " + edit.Time.ToShortTimeString(), edit.By }));
             }
         }
     }

@@ -4,7 +4,6 @@ namespace Telsalia {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using System.Xml.XPath;
     using Interaction;
 
     public class frmGroupsSelector : Form {
@@ -43,13 +42,13 @@ namespace Telsalia {
         /// checked.
         /// </summary>
         private void frmGroupsSelector_FormClosing(object sender, FormClosingEventArgs e) {
-            List<string> corunningEntries = new List<string>();
+            List<string> checkedGroups = new List<string>();
             foreach (ListViewItem item in this.lvGroups.Items) {
                 if (item.Checked) {
-                    corunningEntries.Add(item.Text);
+                    checkedGroups.Add(item.Text);
                 }
             }
-            this.m_Manager.SetGroups(corunningEntries);
+            this.m_Manager.SetGroups(checkedGroups);
         }
 
         private void InitializeComponent() {
@@ -66,7 +65,7 @@ namespace Telsalia {
             this.grpGroupsList.Margin = new Padding(4);
             this.grpGroupsList.Name = "grpGroupsList";
             this.grpGroupsList.Padding = new Padding(4);
-            this.grpGroupsList.Size = new Size(0x1b4, 0xec);
+            this.grpGroupsList.Size = new Size(436, 236);
             this.grpGroupsList.TabIndex = 5;
             this.grpGroupsList.TabStop = false;
             this.grpGroupsList.Text = "Groups List";
@@ -78,10 +77,10 @@ namespace Telsalia {
             this.lvGroups.FullRowSelect = true;
             this.lvGroups.HeaderStyle = ColumnHeaderStyle.None;
             this.lvGroups.HideSelection = false;
-            this.lvGroups.Location = new Point(8, 0x17);
+            this.lvGroups.Location = new Point(8, 23);
             this.lvGroups.Margin = new Padding(4);
             this.lvGroups.Name = "lvGroups";
-            this.lvGroups.Size = new Size(0x1a3, 0xcc);
+            this.lvGroups.Size = new Size(419, 204);
             this.lvGroups.TabIndex = 0;
             this.lvGroups.UseCompatibleStateImageBehavior = false;
             this.lvGroups.View = View.Details;
@@ -89,10 +88,10 @@ namespace Telsalia {
             this.columnGroup.Width = 250;
             this.btnDone.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnDone.DialogResult = DialogResult.Cancel;
-            this.btnDone.Location = new Point(0x1c9, 13);
+            this.btnDone.Location = new Point(457, 13);
             this.btnDone.Margin = new Padding(4);
             this.btnDone.Name = "btnDone";
-            this.btnDone.Size = new Size(0x95, 0x1c);
+            this.btnDone.Size = new Size(149, 28);
             this.btnDone.TabIndex = 6;
             this.btnDone.Text = "Done";
             this.btnDone.UseVisualStyleBackColor = true;
@@ -100,7 +99,7 @@ namespace Telsalia {
             base.AcceptButton = this.btnDone;
             base.AutoScaleDimensions = new SizeF(8f, 16f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x26b, 0x106);
+            base.ClientSize = new Size(619, 262);
             base.Controls.Add(this.grpGroupsList);
             base.Controls.Add(this.btnDone);
             base.FormBorderStyle = FormBorderStyle.FixedToolWindow;
@@ -121,11 +120,11 @@ namespace Telsalia {
         /// name are checked together.
         /// </summary>
         private void LoadGroupsList() {
-            List<string> entriesList = UserEntryControl.GetGroupsContaining(this.m_Entry);
+            List<string> containingGroups = UserEntryControl.GetGroupsContaining(this.m_Entry);
             foreach (XmlEntry entry in UserEntryControl.EntryList) {
                 if (entry.EntryType == XmlEntryType.Group) {
                     ListViewItem item = this.lvGroups.Items.Add(new ListViewItem(entry.Name));
-                    if (entriesList.Contains(entry.Name)) {
+                    if (containingGroups.Contains(entry.Name)) {
                         item.Checked = true;
                     }
                 }

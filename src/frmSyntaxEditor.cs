@@ -3,14 +3,13 @@ namespace Telsalia {
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
-    using System.Xml.XPath;
     using Interaction;
 
     public class frmSyntaxEditor : Form {
         private IContainer components;
-        private GroupBox grpGroupsList;
-        private ListView lvGroups;
-        private ColumnHeader columnGroup;
+        private GroupBox grpArgumentsList;
+        private ListView lvArguments;
+        private ColumnHeader columnArgument;
         private Button btnDone;
         private frmCommandManager m_Manager;
         private XmlCommand m_Command;
@@ -24,44 +23,44 @@ namespace Telsalia {
 
         private void InitializeComponent() {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(frmSyntaxEditor));
-            this.grpGroupsList = new GroupBox();
-            this.lvGroups = new ListView();
-            this.columnGroup = new ColumnHeader();
+            this.grpArgumentsList = new GroupBox();
+            this.lvArguments = new ListView();
+            this.columnArgument = new ColumnHeader();
             this.btnDone = new Button();
-            this.grpGroupsList.SuspendLayout();
+            this.grpArgumentsList.SuspendLayout();
             base.SuspendLayout();
-            this.grpGroupsList.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.grpGroupsList.Controls.Add(this.lvGroups);
-            this.grpGroupsList.Location = new Point(13, 13);
-            this.grpGroupsList.Margin = new Padding(4);
-            this.grpGroupsList.Name = "grpGroupsList";
-            this.grpGroupsList.Padding = new Padding(4);
-            this.grpGroupsList.Size = new Size(0x1b4, 0xec);
-            this.grpGroupsList.TabIndex = 5;
-            this.grpGroupsList.TabStop = false;
-            this.grpGroupsList.Text = "Arguments List";
-            this.lvGroups.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            this.lvGroups.BackColor = Color.Black;
-            this.lvGroups.Columns.AddRange(new ColumnHeader[] { this.columnGroup });
-            this.lvGroups.ForeColor = Color.White;
-            this.lvGroups.FullRowSelect = true;
-            this.lvGroups.HeaderStyle = ColumnHeaderStyle.None;
-            this.lvGroups.HideSelection = false;
-            this.lvGroups.Location = new Point(8, 0x17);
-            this.lvGroups.Margin = new Padding(4);
-            this.lvGroups.Name = "lvGroups";
-            this.lvGroups.Size = new Size(0x1a3, 0xcc);
-            this.lvGroups.TabIndex = 0;
-            this.lvGroups.UseCompatibleStateImageBehavior = false;
-            this.lvGroups.View = View.Details;
-            this.columnGroup.Text = "Name";
-            this.columnGroup.Width = 250;
+            this.grpArgumentsList.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.grpArgumentsList.Controls.Add(this.lvArguments);
+            this.grpArgumentsList.Location = new Point(13, 13);
+            this.grpArgumentsList.Margin = new Padding(4);
+            this.grpArgumentsList.Name = "grpArgumentsList";
+            this.grpArgumentsList.Padding = new Padding(4);
+            this.grpArgumentsList.Size = new Size(436, 236);
+            this.grpArgumentsList.TabIndex = 5;
+            this.grpArgumentsList.TabStop = false;
+            this.grpArgumentsList.Text = "Arguments List";
+            this.lvArguments.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            this.lvArguments.BackColor = Color.Black;
+            this.lvArguments.Columns.AddRange(new ColumnHeader[] { this.columnArgument });
+            this.lvArguments.ForeColor = Color.White;
+            this.lvArguments.FullRowSelect = true;
+            this.lvArguments.HeaderStyle = ColumnHeaderStyle.None;
+            this.lvArguments.HideSelection = false;
+            this.lvArguments.Location = new Point(8, 23);
+            this.lvArguments.Margin = new Padding(4);
+            this.lvArguments.Name = "lvArguments";
+            this.lvArguments.Size = new Size(419, 204);
+            this.lvArguments.TabIndex = 0;
+            this.lvArguments.UseCompatibleStateImageBehavior = false;
+            this.lvArguments.View = View.Details;
+            this.columnArgument.Text = "Name";
+            this.columnArgument.Width = 250;
             this.btnDone.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             this.btnDone.DialogResult = DialogResult.Cancel;
-            this.btnDone.Location = new Point(0x1c9, 13);
+            this.btnDone.Location = new Point(457, 13);
             this.btnDone.Margin = new Padding(4);
             this.btnDone.Name = "btnDone";
-            this.btnDone.Size = new Size(0x95, 0x1c);
+            this.btnDone.Size = new Size(149, 28);
             this.btnDone.TabIndex = 6;
             this.btnDone.Text = "Done";
             this.btnDone.UseVisualStyleBackColor = true;
@@ -69,8 +68,8 @@ namespace Telsalia {
             base.AcceptButton = this.btnDone;
             base.AutoScaleDimensions = new SizeF(8f, 16f);
             base.AutoScaleMode = AutoScaleMode.Font;
-            base.ClientSize = new Size(0x26b, 0x106);
-            base.Controls.Add(this.grpGroupsList);
+            base.ClientSize = new Size(619, 262);
+            base.Controls.Add(this.grpArgumentsList);
             base.Controls.Add(this.btnDone);
             base.FormBorderStyle = FormBorderStyle.FixedToolWindow;
             base.Icon = (Icon)resources.GetObject("$this.Icon");
@@ -80,7 +79,7 @@ namespace Telsalia {
             base.ShowInTaskbar = false;
             this.Text = "Syntax Editor";
             base.TopMost = true;
-            this.grpGroupsList.ResumeLayout(false);
+            this.grpArgumentsList.ResumeLayout(false);
             base.ResumeLayout(false);
         }
 
@@ -96,7 +95,7 @@ namespace Telsalia {
         /// </summary>
         private void LoadArgumentsList() {
             foreach (string argument in this.m_Command.Arguments) {
-                this.lvGroups.Items.Add(new ListViewItem(argument));
+                this.lvArguments.Items.Add(new ListViewItem(argument));
             }
         }
 

@@ -67,7 +67,7 @@ namespace Telsalia.Tests
             Assert.Equal(3, bee.Edits.Count);
 
             using (frmSyntaxEditor syntax = new frmSyntaxEditor(null, hello))
-                Assert.Equal("text", App.Field<ListView>(syntax, "lvGroups").Items[0].Text);
+                Assert.Equal("text", App.Field<ListView>(syntax, "lvArguments").Items[0].Text);
 
             string[] args = new string[] { "hello" };
             Assert.Equal("expected 1 argument: hello <text>", CommandProcessor.CheckSyntax(hello, ref args));
