@@ -156,10 +156,10 @@ namespace Telsalia
             string filePath;
             FileInfo file;
 
-            foreach (string commandArguments in m_CommandArgs)
+            foreach (string argument in m_CommandArgs)
             {
                 //Process Show Packets command
-                if (commandArguments.ToLower() == "-showpackets")
+                if (argument.ToLower() == "-showpackets")
                 {
                     m_ShowPackets = true;
                     mnuToolsPackets.Checked = true;
@@ -171,16 +171,16 @@ namespace Telsalia
                     filePath = "";
 
                     //Check for spaces in the filename (this means it has multiple arguments)
-                    if (commandArguments.StartsWith("\"") && !hasMultipleArguments)
+                    if (argument.StartsWith("\"") && !hasMultipleArguments)
                     {
                         hasMultipleArguments = true;
                     }
 
                     if (hasMultipleArguments)
                     {
-                        if (commandArguments.EndsWith("\""))
+                        if (argument.EndsWith("\""))
                         {
-                            paths.Add(commandArguments);
+                            paths.Add(argument);
                             hasMultipleArguments = false;
                             foreach (string path in paths)
                             {
@@ -191,13 +191,13 @@ namespace Telsalia
                         }
                         else
                         {
-                            paths.Add(commandArguments);
+                            paths.Add(argument);
                             continue;
                         }
                     }
                     else
                     {
-                        filePath = commandArguments;
+                        filePath = argument;
                     }
 
                     //Import Profile if one exists

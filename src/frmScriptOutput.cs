@@ -223,8 +223,7 @@ namespace Telsalia
             {
                 rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Fail, "[ScriptControl] Script folder not found."));
                 rtbOutput.AddTextNodes(new TextNode(FCSObjects.Chatroom_Bot_Try, "[ScriptControl] Creating folder.."));
-                string newscriptsfolder = Program.ApplicationFolder + "\\Scripts";
-                Directory.CreateDirectory(newscriptsfolder);
+                Directory.CreateDirectory(Program.ApplicationFolder + "\\Scripts");
                 LoadScripts();
                 // The recursive call already ran onload, so returning here stops it from running a
                 // second time.

@@ -53,7 +53,7 @@ namespace Telsalia.Protocol
         internal abstract void Socket_ConnectedComplete();
 
         /// <summary>
-        /// Essential method that must be overridden for PacketHandshake to send correct data for initialization
+        /// Essential method that must be overridden for PacketThread to send correct data for initialization
         /// </summary>
         /// <param name="packet"></param>
         internal abstract void SendPacket(byte[] packet);
