@@ -85,13 +85,14 @@ namespace Telsalia.Profiles
         }
 
         /// <summary>
-        /// Opens each profile whose General/LoadOnStart setting is on.
+        /// Opens each profile whose General/LoadOnStart setting is on and that is not open yet
+        /// (a command-line import may have opened it).
         /// </summary>
         public static void LoadOnTelsaliaStart(frmMain main)
         {
             foreach (Profile profile in Profiles)
             {
-                if (profile.GetSetting("General", "LoadOnStart").ToBoolean(false))
+                if (!profile.Open && profile.GetSetting("General", "LoadOnStart").ToBoolean(false))
                     main.OpenProfile(profile.ProfileName);
             }
         }

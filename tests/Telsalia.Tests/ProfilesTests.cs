@@ -64,6 +64,9 @@ namespace Telsalia.Tests
             {
                 Program.MainForm = main;
                 main.Show();
+                // Open already, as after a command-line import, they are not opened again.
+                ProfileControl.LoadOnTelsaliaStart(main);
+                Assert.Single(main.MdiChildren, f => f.Text.StartsWith("shown - "));
                 Assert.True(frmProfile.GetForm("shown").Visible);
                 frmProfile hidden = frmProfile.GetForm("hidden");
                 Assert.False(hidden.Visible);
